@@ -29,7 +29,7 @@ public class CityBtn : MonoBehaviour
 
         CityIndex = index;
         City city = LevelUtil.I.MyDatabase.Cities[index];
-        Title.text = city.cityName;
+        Title.text = Lang.I.GetText(city.cityName);
         Vector2 size = rtProgressBar.sizeDelta;
         // Fifty completed levels fill the bar. Example: 25 completed gives half of ProgressMax.
         size.x = ProgressMax * city.completeLevel / 50;

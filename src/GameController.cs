@@ -349,6 +349,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 	}
 
 	private void StartGame(){
+		MedalResult = Level.MedalType.Gold;
 		if (Level.RestrictType == Level.LevelRestrictType.Time) {
             StartCoroutine(CoCheckTime());
 		}

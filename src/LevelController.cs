@@ -152,7 +152,7 @@ public class LevelController : MonoBehaviour, IRewardEventReceiver
         int index   = LevelUtil.I.CurrentCityIndex;
         GridLayoutGroup gridLayoutGroup = ViewParent.GetComponent<GridLayoutGroup>();
         city        = LevelUtil.I.MyDatabase.Cities[index];
-        Title.text  = city.cityName;
+        Title.text  = Lang.I.GetText(city.cityName);
         // Button i shows level beginLevel + i. For city index 2, beginLevel is 101, so button 0 is
         // level 101.
         for (int i = 0; i < LevelButtons.Length; ++i)

@@ -291,7 +291,7 @@ public class PopupManager : MonoBehaviour {
     /// action runs as soon as the show starts, not after it finishes.
     /// </summary>
     public void ShowMessage(string s, Action action = null) {
-        popupMessage.SetMessage(s);
+        popupMessage.SetMessage(T(s));
         ShowPopup(PopupMessage, null);
 
         if (action != null) {
@@ -300,7 +300,7 @@ public class PopupManager : MonoBehaviour {
     }
 
     public void Confirm(string message, PopupConfirm.ConfirmMode mode) {
-        popupConfirm.SetMessgae(message, mode);
+        popupConfirm.SetMessgae(T(message), mode);
         ShowPopup(PopupConfirm);
     }
 

@@ -51,7 +51,7 @@ public class Preference: ScriptableObject {
             EncryptedPlayerPrefs.SetBool("IsSoundOn", _isSoundOn);
 
             // SetAudio must have run first, or AudioSound is null here.
-            AudioSound.mute = !_isSoundOn;
+            AudioSound.mute = AudioEffect.mute = !_isSoundOn;
         }
     }
 
@@ -365,7 +365,7 @@ public class Preference: ScriptableObject {
         _myGameImageUrl = EncryptedPlayerPrefs.GetString("MyGameImageUrl", string.Empty);
         
         _adRandomBase = EncryptedPlayerPrefs.GetInt("AdRandomBase", 3);
-        _adDisplaySecond = EncryptedPlayerPrefs.GetFloat("AdDisplayRate", 0.3f);
+        _adDisplaySecond = EncryptedPlayerPrefs.GetFloat("AdDisplaySecond", 0.3f);
 
         _IsDoneFirstLoginTry = EncryptedPlayerPrefs.GetBool("IsDoneFirstLoginTry", false);
         _authCode = EncryptedPlayerPrefs.GetString("AuthCode", string.Empty);

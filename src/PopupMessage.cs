@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PopupMessage : MonoBehaviour
+{
+    public Text Message;
+
+    public void SetMessage(string message)
+    {
+        Message.text    = message;
+    }
+}
