@@ -98,12 +98,13 @@ public static class Scenes
         var p = Popup(c, "PopupOption");
         var o = p.AddComponent<PopupOption>();
         o.SignInButton = Ui.Button("SignInButton", p.transform).gameObject;
-        o.SignOutButton = Ui.Button("SignOutButton", p.transform).gameObject;
-        o.DeleteAccountButton = Ui.Button("DeleteAccountButton", p.transform).gameObject;
-        o.AchieveButton = Ui.Button("AchieveButton", p.transform).gameObject;
-        o.LeaderBoardButton = Ui.Button("LeaderBoardButton", p.transform).gameObject;
-        o.UserName = Ui.Text("UserName", p.transform, "", 300);
-        o.UserEmail = Ui.Text("UserEmail", p.transform, "", 200);
+        // Set up signed out: a first launch whose sign-in prompt is closed never calls SetLogin.
+        o.SignOutButton = Ui.Button("SignOutButton", p.transform, false).gameObject;
+        o.DeleteAccountButton = Ui.Button("DeleteAccountButton", p.transform, false).gameObject;
+        o.AchieveButton = Ui.Button("AchieveButton", p.transform, false).gameObject;
+        o.LeaderBoardButton = Ui.Button("LeaderBoardButton", p.transform, false).gameObject;
+        o.UserName = Ui.Text("UserName", p.transform, "", 300, false);
+        o.UserEmail = Ui.Text("UserEmail", p.transform, "", 200, false);
         c.ButtonSound = Ui.Toggle("ButtonSound", "SoundOn", "SoundOff", p.transform);
         c.ButtonMusic = Ui.Toggle("ButtonMusic", "MusicOn", "MusicOff", p.transform);
         Ui.Button("PowerButton", p.transform);

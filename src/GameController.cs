@@ -173,6 +173,8 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 
 		ServerUtil.Init (ServerUtilPrefab);
 		Preference.I.SetAudio (AudioMusic, AudioSound, AudioEffect);
+		ButtonSound.IsOn = Preference.I.IsSoundOn;
+		ButtonMusic.IsOn = Preference.I.IsMusicOn;
 
 		NotificationUtil.Init (NotificationUtilPrefab, 12, 30, 72);
 		AdMobUtil.Init (AdMobUtilPrefab, this);

@@ -102,6 +102,8 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
 
         // 설정에 있던 사운드 음소거
         Preference.I.SetAudio(AudioMusic, AudioSound, AudioEffect);
+        ButtonSound.IsOn = Preference.I.IsSoundOn;
+        ButtonMusic.IsOn = Preference.I.IsMusicOn;
 
         PopupConfirm popupConfirm = PopupConfirm.GetComponent<PopupConfirm>();
         popupConfirm.OnConfirm += OnConfirm;
@@ -207,6 +209,7 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
                 {
                     PopupManager.I.ShowMessage("ID_ACCOUNT_DELETED");
                     OnUpdateSignInInfo();
+                    LoadLevelDataAndInitUI();
                 }
                 else
                 {
@@ -557,10 +560,6 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
 
     public void OnUIEmailSignIn()
     {
-        // The sand clock is not shown here because it should appear only after the input checks
-        // below pass.
-        PreLogin(false);
-
         PopupEmailLogin popupEmailLogin = PopupEmailLogin.GetComponent<PopupEmailLogin>();
 
         string email = popupEmailLogin.Email.text.Trim();
@@ -577,6 +576,9 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
             return;
         }
 
+        // The sand clock is not shown by PreLogin: it appears below, once the input checks have
+        // passed, and so does the locking of the login popup.
+        PreLogin(false);
         popupEmailLogin.EnableObjects(false);
         PopupManager.I.ShowSandClock(true);
         FirebaseUtil.I.auth.CheckAndReadySignIn(SignInState.SignInType.Email);
@@ -678,6 +680,11 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
                 // sign-in.
                 PopupEmailLogin.GetComponent<PopupEmailLogin>().SetInput(email, passwd);
                 OnUpdateSignInInfo();
+                // The new account's data is read as after any sign-in (see PostLogin).
+                if ( PopupLogin.GetComponent<PopupLogin>().IsFirstTryLogin )
+                    Initializer.ProcessInitialize(Initializer.InitState.ReadDatabase);
+                else
+                    LoadLevelDataAndInitUI();
 
                 PopupManager.I.ShowMessage("ID_EMAIL_ACCOUNT_CREATED");
             }

@@ -84,6 +84,27 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>Saves the player at myLevel, every level below it won with gold.</summary>
+    protected static void SetProgress(int myLevel)
+    {
+        MyDatabase db = LevelUtil.I.MyDatabase;
+        db.MyLevel = myLevel;
+        db.LevelResults.Clear();
+        for (int i = 1; i < myLevel; i++)
+            db.LevelResults.Add((byte)Level.MedalType.Gold);
+        db.Save();
+    }
+
+    /// <summary>Runs frames until the condition holds (at most maxSeconds of game time).</summary>
+    protected void WaitUntil(Func<bool> condition, float maxSeconds)
+    {
+        float end = Time.time + maxSeconds;
+        while (!condition() && Time.time < end)
+            Host.Step();
+        Screen = ScreenText.Render();
+        Assert.True(condition(), "still waiting at t=" + Time.time + "\n" + Screen);
+    }
+
     public virtual void Dispose()
     {
         Host.Reset();

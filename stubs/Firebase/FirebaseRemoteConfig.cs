@@ -33,6 +33,9 @@ namespace Firebase.RemoteConfig
 
         public static void SetDefaults(IDictionary<string, object> defaults)
         {
+            // Set once per launch: an earlier launch's fetched values are not kept.
+            _fetched = null;
+            _active = null;
             _defaults = new Dictionary<string, string>();
             foreach (var pair in defaults)
             {
