@@ -119,11 +119,6 @@ namespace UnityEngine
             Log(string.Format(format, args));
         }
 
-        public static void LogWarning(object message)
-        {
-            Console.Out.WriteLine("Warning: " + Str(message));
-        }
-
         public static void LogError(object message)
         {
             Console.Out.WriteLine("Error: " + Str(message));

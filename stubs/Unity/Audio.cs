@@ -24,7 +24,6 @@ namespace UnityEngine
     {
         public bool mute;
         public bool loop;
-        public float volume = 1f;
         public AudioClip clip;
 
         /// <summary>Stand-in only: clips played while not muted (Play and PlayOneShot), and the last one.</summary>

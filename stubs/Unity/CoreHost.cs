@@ -301,7 +301,6 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) => button == 0 && Host.tapNow;
 
-        public static bool GetMouseButton(int button) => button == 0 && Host.tapNow;
 
         public static bool GetKey(KeyCode key) => Host.KeysNow.Contains(key);
 

@@ -122,7 +122,6 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) => CoroutineRunner.StopWhere(co => ReferenceEquals(co.owner, this) && ReferenceEquals(co.routine, routine));
 
-        public void StopAllCoroutines() => CoroutineRunner.StopWhere(co => ReferenceEquals(co.owner, this));
     }
 
     public class ScriptableObject : Object

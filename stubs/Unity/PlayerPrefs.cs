@@ -125,20 +125,5 @@ namespace UnityEngine
             Store store = Data;
             return store.Ints.ContainsKey(key) || store.Floats.ContainsKey(key) || store.Strings.ContainsKey(key);
         }
-
-        public static void DeleteKey(string key)
-        {
-            Remove(Data, key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Store store = Data;
-            store.Ints.Clear();
-            store.Floats.Clear();
-            store.Strings.Clear();
-            Save();
-        }
     }
 }

@@ -19,11 +19,6 @@ namespace UnityEngine
         /// <summary>The bytes given to LoadImage (the encoded image), empty before.</summary>
         public byte[] bytes { get { return _bytes ?? new byte[0]; } }
 
-        public byte[] GetRawTextureData()
-        {
-            return bytes;
-        }
-
         /// <summary>Keeps the bytes; a PNG's header gives the size.</summary>
         public bool LoadImage(byte[] data)
         {
