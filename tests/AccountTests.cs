@@ -227,19 +227,9 @@ public class AccountTests : GameTest
         Assert.True(Object("AchieveButton").activeInHierarchy);
         Assert.True(Object("LeaderBoardButton").activeInHierarchy);
 
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            Do("click AchieveButton.OnUIAchieve", "click LeaderBoardButton.OnUILeaderBoard");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("PlayGames: achievements", log.ToString());
-        Assert.Contains("PlayGames: leaderboards (0), showing LEADERBOARD_ID_PLACEHOLDER", log.ToString());
-        Assert.DoesNotContain("Exception", log.ToString());
+        string log = Logged(() => Do("click AchieveButton.OnUIAchieve", "click LeaderBoardButton.OnUILeaderBoard"));
+        Assert.Contains("PlayGames: achievements", log);
+        Assert.Contains("PlayGames: leaderboards (0), showing LEADERBOARD_ID_PLACEHOLDER", log);
+        Assert.DoesNotContain("Exception", log);
     }
 }

@@ -84,6 +84,23 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>What the game logs (Debug, stand-ins) while the action runs.</summary>
+    protected static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
     /// <summary>Saves the player at myLevel, every level below it won with gold.</summary>
     protected static void SetProgress(int myLevel)
     {

@@ -43,18 +43,13 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void CityArithmeticAndStartText()
+    public void CityArithmeticAtTheCityBorder()
     {
+        // HomeTests reads "Maya - 12" for level 62 on the start button.
         Assert.Equal(0, LevelUtil.I.GetCityIndex(50));
         Assert.Equal(1, LevelUtil.I.GetCityIndex(51));
         Assert.Equal(50, LevelUtil.I.GetLevelInCity(50));
         Assert.Equal(1, LevelUtil.I.GetLevelInCity(51));
-
-        StartHome();
-        LevelUtil.I.MyDatabase.MyLevel = 62;
-        LevelUtil.I.MyDatabase.Save();
-        Start();
-        Assert.Equal("Maya - 12", TextOf("StartText"));
     }
 
     [Fact]
@@ -127,21 +122,14 @@ public class RuleTests : GameTest
     public void NoClockLevelIsWonWithGold()
     {
         Assert.Equal(Level.LevelRestrictType.None, LevelUtil.I.LoadLevel(5, false).RestrictType);
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
+        string log = Logged(() =>
         {
             Start("GameScene", level: 5);
             Do("wait 2");
             Solve();
             Do("wait 3");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.DoesNotContain("Exception", log.ToString());
+        });
+        Assert.DoesNotContain("Exception", log);
         Assert.Equal("Gold Medal", TextOf("MedalText"));
         Assert.Equal(110, LevelUtil.I.MyDatabase.Point);
         Assert.Equal(6, LevelUtil.I.CurrentLevel);
