@@ -22,78 +22,71 @@ namespace GoogleMobileAds.Api
         public double Amount;
     }
 
-    public class InterstitialAd
+    /// <summary>Both kinds: loaded by LoadAd, shown once, then closed.</summary>
+    public abstract class Ad
     {
-        public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<EventArgs> OnAdClosed;
 
+        protected bool loaded;
+
+        protected abstract string Kind { get; }
+
+        public void Show()
+        {
+            if (!loaded)
+            {
+                Debug.Log("Ad: " + Kind + " not loaded");
+                return;
+            }
+            // An ad is shown once; it has to be loaded again before the next Show.
+            loaded = false;
+            Debug.Log("Ad: " + Kind + " shown");
+            Watched();
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void Watched()
+        {
+        }
+    }
+
+    public class InterstitialAd : Ad
+    {
         string adUnitId;
-        bool loaded;
 
         public InterstitialAd(string adUnitId)
         {
             this.adUnitId = adUnitId;
         }
 
+        protected override string Kind { get { return "interstitial"; } }
+
         public void LoadAd(AdRequest request)
         {
             loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
-        }
-
-        public void Show()
-        {
-            if (!loaded)
-            {
-                Debug.Log("Ad: interstitial not loaded");
-                return;
-            }
-            // An ad is shown once; it has to be loaded again before the next Show.
-            loaded = false;
-            Debug.Log("Ad: interstitial shown");
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 
-    public class RewardBasedVideoAd
+    public class RewardBasedVideoAd : Ad
     {
         // Host setting: the viewer clicks the next rewarded video shown (reset once used).
         public static bool ClickNext;
 
-        public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
 
         string adUnitId;
-        bool loaded;
+
+        protected override string Kind { get { return "rewarded video"; } }
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
             this.adUnitId = adUnitId;
             loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
-        public bool IsLoaded()
+        protected override void Watched()
         {
-            return loaded;
-        }
-
-        public void Show()
-        {
-            if (!loaded)
-            {
-                Debug.Log("Ad: rewarded video not loaded");
-                return;
-            }
-            loaded = false;
-            Debug.Log("Ad: rewarded video shown");
             if (ClickNext)
             {
                 ClickNext = false;
@@ -101,7 +94,6 @@ namespace GoogleMobileAds.Api
             }
             // The viewer always watches to the end.
             OnAdRewarded?.Invoke(this, new Reward { Type = "point", Amount = 1 });
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 }
