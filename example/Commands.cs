@@ -1,6 +1,5 @@
 // The player's input, one command a line:
-//   click [Object.]Method [arg]   press a button: Method of a component on Object (or of its parents,
-//                                 or of the scene's controller), arg an int or a scene object's name
+//   click Button                  press the shown button of that name
 //   type Object.Field text        type into an InputField
 //   tap col row                   touch tile (col, row) on GameScene
 //   key escape                    the back key
@@ -10,7 +9,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -107,11 +105,6 @@ public static class Commands
         return null;
     }
 
-    internal static MonoBehaviour Controller()
-    {
-        return (MonoBehaviour)FindComponent<HomeController>() ?? (MonoBehaviour)FindComponent<LevelController>() ?? FindComponent<GameController>();
-    }
-
     static string Tap(string rest)
     {
         var parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -174,126 +167,30 @@ public static class Commands
         return null;
     }
 
-    static string Click(string rest)
+    // The shown button of that name; its OnClick runs on the frame thread at the start of the next
+    // frame, like the event system's (an exception in a handler is logged and the game goes on).
+    static string Click(string name)
     {
-        var parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        if (parts.Length < 1 || parts.Length > 2)
-            return "error: click [Object.]Method [arg], e.g. click OnUIStartClick or click PopupManager.HidePopup PopupLogin";
-        string target = parts[0], arg = parts.Length == 2 ? parts[1] : null;
-        string method = target;
-        var owners = new List<Component>();
-        int dot = target.IndexOf('.');
-        if (dot >= 0)
+        Button button = null;
+        var shown = new List<string>();
+        foreach (var go in Host.Objects)
         {
-            string objName = target.Substring(0, dot);
-            method = target.Substring(dot + 1);
-            var go = Find(objName);
-            if (go == null)
-                return "error: no object named " + objName;
-            var button = go.GetComponent<Selectable>();
-            if (button != null && !button.interactable)
-                return "nothing happens: " + objName + " is not interactable";
-            // The pressed object, then the popup or panel holding it, then the scene's controller.
-            for (var t = go.transform; t != null; t = t.parent)
-                owners.AddRange(t.GetComponents<Component>());
-            owners.Add(Controller());
-        }
-        else
-        {
-            owners.Add(Controller());
-            foreach (var go in Host.Objects)
-            {
-                if (go != null && go.activeInHierarchy)
-                    owners.AddRange(go.GetComponents<Component>());
-            }
-        }
-
-        foreach (var owner in owners)
-        {
-            if (owner == null || owner.GetType().Namespace != null && owner.GetType().Namespace.StartsWith("UnityEngine"))
+            var b = go == null ? null : go.GetComponent<Button>();
+            if (b == null)
                 continue;
-            MethodInfo m;
-            object[] args;
-            string error = Bind(owner.GetType(), method, arg, out m, out args);
-            if (error != null)
-                return "error: " + error;
-            if (m == null)
-                continue;
-            // The press is handled on the frame thread at the start of the next frame, like the
-            // event system's; an exception in the handler is logged and the game goes on.
-            var receiver = owner;
-            Task.Factory.StartNew(() => m.Invoke(receiver, args), CancellationToken.None, TaskCreationOptions.None, Host.Scheduler);
-            return RunAndRender(Settle);
+            if (go.activeInHierarchy)
+                shown.Add(go.name);
+            if (go.name == name && (button == null || go.activeInHierarchy))
+                button = b;
         }
-        return "error: no method " + method + " here";
-    }
-
-    // Finds the public method that takes the argument given (optional parameters take their
-    // defaults). m is null when the type has no such method; an error is returned for a bad argument.
-    static string Bind(System.Type type, string name, string arg, out MethodInfo m, out object[] args)
-    {
-        m = null;
-        args = null;
-        var candidates = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .Where(x => x.Name == name && !x.IsGenericMethod && x.DeclaringType.Namespace == null)
-            .OrderBy(x => x.GetParameters().Length);
-        string error = null;
-        foreach (var c in candidates)
-        {
-            var ps = c.GetParameters();
-            int given = arg == null ? 0 : 1;
-            if (ps.Length < given || ps.Skip(given).Any(p => !p.HasDefaultValue))
-            {
-                error = string.Format("{0}.{1} takes {2} argument(s)", type.Name, name, ps.Count(p => !p.HasDefaultValue));
-                continue;
-            }
-            var values = ps.Select(p => p.DefaultValue).ToArray();
-            if (given == 1)
-            {
-                object v;
-                error = Convert(arg, ps[0].ParameterType, out v);
-                if (error != null)
-                    continue;
-                values[0] = v;
-            }
-            m = c;
-            args = values;
-            return null;
-        }
-        return error;
-    }
-
-    static string Convert(string arg, System.Type type, out object value)
-    {
-        value = null;
-        if (type == typeof(int))
-        {
-            int i;
-            if (!int.TryParse(arg, out i))
-                return "'" + arg + "' is not a whole number";
-            value = i;
-        }
-        else if (type == typeof(string))
-        {
-            value = arg;
-        }
-        else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
-        {
-            var go = Find(arg);
-            if (go == null)
-                return "no object named " + arg;
-            value = type == typeof(GameObject) ? (object)go : go.GetComponent(type);
-            if (value == null)
-                return arg + " has no " + type.Name;
-        }
-        else if (type.IsEnum && Enum.IsDefined(type, arg))
-        {
-            value = Enum.Parse(type, arg);
-        }
-        else
-        {
-            return "cannot pass '" + arg + "' as " + type.Name;
-        }
-        return null;
+        if (button == null)
+            return "error: no button " + name + " (buttons shown: " + string.Join(", ", shown) + ")";
+        if (!button.gameObject.activeInHierarchy)
+            return "nothing happens: " + name + " is not shown";
+        Action handler;
+        if (!button.interactable || !Ui.OnClick.TryGetValue(button, out handler))
+            return "nothing happens: " + name + " is off";
+        Task.Factory.StartNew(handler, CancellationToken.None, TaskCreationOptions.None, Host.Scheduler);
+        return RunAndRender(Settle);
     }
 }

@@ -1,5 +1,6 @@
 // The three scenes as the Unity editor would have set them up: every inspector field the scripts
-// read, popups inactive under the PopupManager's PopupParent, blank placeholder sprites.
+// read, every button's OnClick, popups inactive under the PopupManager's PopupParent, blank
+// placeholder sprites.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -77,13 +78,15 @@ public static class Scenes
 
         var message = Popup(c, "PopupMessage");
         message.AddComponent<PopupMessage>().Message = Ui.Text("Message", message.transform);
-        Ui.Button("MessageOkButton", message.transform);
+        Ui.Button("MessageOkButton", message.transform, pm, "HidePopup", message);
         pm.PopupMessage = message;
 
         var confirm = Popup(c, "PopupConfirm");
         var yes = Ui.Button("ConfirmYesButton", confirm.transform);
-        var no = Ui.Button("ConfirmNoButton", confirm.transform);
-        Ui.Async<PopupConfirm>(confirm, new Button[] { yes, no }).Message = Ui.Text("Message", confirm.transform, "", 200);
+        var no = Ui.Button("ConfirmNoButton", confirm.transform, pm, "HidePopup", confirm);
+        var pc = Ui.Async<PopupConfirm>(confirm, new Button[] { yes, no });
+        pc.Message = Ui.Text("Message", confirm.transform, "", 200);
+        Ui.Listen(yes, pc, "OnUIConfirm");
         pm.PopupConfirm = confirm;
         return c;
     }
@@ -93,59 +96,86 @@ public static class Scenes
         return Ui.Rect(name, c.Popups, 960, 1200, 0, 0, false).gameObject;
     }
 
-    static GameObject PopupOption(Common c)
+    // The popups every scene has, their buttons calling the scene's controller (ctl).
+    static GameObject PopupOption(Common c, MonoBehaviour ctl)
     {
         var p = Popup(c, "PopupOption");
         var o = p.AddComponent<PopupOption>();
-        o.SignInButton = Ui.Button("SignInButton", p.transform).gameObject;
+        var home = ctl as HomeController;
+        o.SignInButton = HomeOnly(p, "SignInButton", home, "OnUISignInPopup", true);
         // Set up signed out: a first launch whose sign-in prompt is closed never calls SetLogin.
-        o.SignOutButton = Ui.Button("SignOutButton", p.transform, false).gameObject;
-        o.DeleteAccountButton = Ui.Button("DeleteAccountButton", p.transform, false).gameObject;
-        o.AchieveButton = Ui.Button("AchieveButton", p.transform, false).gameObject;
-        o.LeaderBoardButton = Ui.Button("LeaderBoardButton", p.transform, false).gameObject;
+        o.SignOutButton = HomeOnly(p, "SignOutButton", home, "OnUISignOut", false);
+        o.DeleteAccountButton = HomeOnly(p, "DeleteAccountButton", home, "OnUIDeleteAccount", false);
+        o.AchieveButton = Ui.Button("AchieveButton", p.transform, ctl, "OnUIAchieve", active: false).gameObject;
+        o.LeaderBoardButton = Ui.Button("LeaderBoardButton", p.transform, ctl, "OnUILeaderBoard", active: false).gameObject;
         o.UserName = Ui.Text("UserName", p.transform, "", 300, false);
         o.UserEmail = Ui.Text("UserEmail", p.transform, "", 200, false);
-        c.ButtonSound = Ui.Toggle("ButtonSound", "SoundOn", "SoundOff", p.transform);
-        c.ButtonMusic = Ui.Toggle("ButtonMusic", "MusicOn", "MusicOff", p.transform);
-        Ui.Button("PowerButton", p.transform);
-        Ui.Button("OptionCloseButton", p.transform);
+        c.ButtonSound = Ui.Toggle("ButtonSound", "SoundOn", "SoundOff", p.transform, ctl, "OnUISettingSound");
+        c.ButtonMusic = Ui.Toggle("ButtonMusic", "MusicOn", "MusicOff", p.transform, ctl, "OnUISettingMusic");
+        Ui.Button("PowerButton", p.transform, ctl, "OnUISettingPower");
+        // Home's OnUIHideSetting hides the popup; Level's does nothing and Game has none, so there the
+        // button hides it through the PopupManager.
+        var close = Ui.Button("OptionCloseButton", p.transform);
+        if (home == null)
+            Ui.Listen(close, c.Pm, "HidePopup", p);
+        if (!(ctl is GameController))
+            Ui.Listen(close, ctl, "OnUIHideSetting");
         return p;
     }
 
-    static GameObject PopupQuit(Common c)
+    // Sign-in, sign-out and deletion are handled on the home scene only; elsewhere PopupOption just
+    // hides them, so they are no buttons there.
+    static GameObject HomeOnly(GameObject popup, string name, HomeController home, string method, bool active)
+    {
+        return home == null ? Ui.Obj(name, popup.transform, active) : Ui.Button(name, popup.transform, home, method, active: active).gameObject;
+    }
+
+    static GameObject PopupQuit(Common c, MonoBehaviour ctl)
     {
         var p = Popup(c, "PopupQuit");
         var q = p.AddComponent<PopupQuit>();
-        var link = Ui.Button("LinkButton", p.transform, false);
+        var link = Ui.Button("LinkButton", p.transform, c.Pm, "OnGoMyGame", active: false);
         q.LinkButton = link.gameObject;
         q.LinkImage = Ui.Image("LinkImage", link.transform, 600, 300);
-        Ui.Button("PowerOffButton", p.transform);
-        Ui.Button("QuitCancelButton", p.transform);
+        Ui.Button("PowerOffButton", p.transform, ctl, "OnUIPowerOff");
+        Ui.Button("QuitCancelButton", p.transform, c.Pm, "HidePopup", p);
         return p;
     }
 
-    static GameObject PopupAddPoint(Common c)
+    static GameObject PopupAddPoint(Common c, MonoBehaviour ctl)
     {
         var p = Popup(c, "PopupAddPoint");
         var a = p.AddComponent<PopupAddPoint>();
         a.Point = Ui.Text("RewardPoint", p.transform, "", 200);
         a.PointInvite = Ui.Text("InvitePoint", p.transform, "", 100);
-        Ui.Button("RewardAdButton", p.transform);
-        Ui.Button("InviteButton", p.transform);
+        Ui.Button("RewardAdButton", p.transform, ctl, "OnUIRewardAdStart");
+        Ui.Button("InviteButton", p.transform, ctl, "OnUIInviteFriend");
         a.Test = Ui.Rect("Test", p.transform, 900, 200, 0, -400).gameObject;
         a.ChangePoint = Ui.Input("ChangePoint", a.Test.transform);
-        Ui.Button("TestPointUpButton", a.Test.transform);
-        Ui.Button("TestPointDownButton", a.Test.transform);
-        Ui.Button("AddPointCloseButton", p.transform);
+        // Only GameController handles the debug point buttons.
+        if (ctl is GameController)
+        {
+            Ui.Button("TestPointUpButton", a.Test.transform, ctl, "OnUITestPointUp");
+            Ui.Button("TestPointDownButton", a.Test.transform, ctl, "OnUITestPointDown");
+        }
+        Ui.Button("AddPointCloseButton", p.transform, c.Pm, "HidePopup", p);
         return p;
     }
 
-    static GameObject PopupRating(Common c)
+    static GameObject PopupRating(Common c, MonoBehaviour ctl)
     {
         var p = Popup(c, "PopupRating");
-        Ui.Button("RateButton", p.transform);
-        Ui.Button("RateLaterButton", p.transform);
+        Ui.Button("RateButton", p.transform, ctl, "OnClosePopupAppRating");
+        Ui.Button("RateLaterButton", p.transform, c.Pm, "HidePopup", p);
         return p;
+    }
+
+    // The screen's setting, add-point and rating buttons.
+    static void ScreenButtons(Transform ui, MonoBehaviour ctl)
+    {
+        Ui.Button("SettingButton", ui, ctl, "OnUISettingClick");
+        Ui.Button("AddPointButton", ui, ctl, "OnUIAddPoint");
+        Ui.Button("RatingButton", ui, ctl, "OnUIRate");
     }
 
     // ---------------------------------------------------------------- HomeScene
@@ -167,10 +197,9 @@ public static class Scenes
         h.AudioAddPoint = Ui.Clip("AddPoint");
 
         var ui = c.UI;
-        Ui.Text("TitleText", ui, "Puzzle Ruins", 700);
         h.VersionText = Ui.Text("VersionText", ui, "Ver 1.0.0 (100)", -900);
         h.PointBar = Ui.PointBar("PointBar", ui, false);
-        h.ButtonStart = Ui.Button("ButtonStart", ui, false);
+        h.ButtonStart = Ui.Button("ButtonStart", ui, h, "OnUIStartClick", active: false);
         h.StartText = Ui.Text("StartText", h.ButtonStart.transform);
         h.CommingSoon = Ui.Text("CommingSoon", ui, "Coming soon", -600, false).gameObject;
         h.CityBtnParent = Ui.Rect("CityBtnParent", ui, 1000, 1200, 0, -200, false).gameObject;
@@ -179,24 +208,26 @@ public static class Scenes
         {
             var b = Ui.Button("CityBtn" + i, h.CityBtnParent.transform);
             var cb = b.gameObject.AddComponent<CityBtn>();
+            Ui.Listen(b, cb, "OnUIClick");
             cb.Title = Ui.Text("CityTitle" + i, b.transform);
             cb.ProgressBarBackground = Ui.Image("CityProgressBg" + i, b.transform, CityBarWidth, 30);
             cb.ProgressBar = Ui.Image("CityProgress" + i, b.transform, CityBarWidth, 30);
             h.CityBtns[i] = b.gameObject;
         }
-        Ui.Button("SettingButton", ui);
-        Ui.Button("AddPointButton", ui);
+        ScreenButtons(ui, h);
 
-        h.PopupOption = PopupOption(c);
+        h.PopupOption = PopupOption(c, h);
         h.ButtonSound = c.ButtonSound;
         h.ButtonMusic = c.ButtonMusic;
-        h.PopupQuit = PopupQuit(c);
+        h.PopupQuit = PopupQuit(c, h);
 
         var login = Popup(c, "PopupLogin");
-        string[] providers = { "GoogleButton", "GooglePlayButton", "FacebookButton", "TwitterButton", "EmailButton", "AnonymousButton", "LoginCloseButton" };
-        var buttons = new Button[providers.Length];
-        for (int i = 0; i < providers.Length; i++)
-            buttons[i] = Ui.Button(providers[i], login.transform);
+        string[,] providers = { { "GoogleButton", "OnUILoginGoogle" }, { "GooglePlayButton", "OnUILoginGooglePlay" },
+            { "FacebookButton", "OnUILoginFacebook" }, { "TwitterButton", "OnUILoginTwitter" }, { "EmailButton", "OnUILoginEmailPopup" },
+            { "AnonymousButton", "OnUILoginAnonymous" }, { "LoginCloseButton", "OnUICloseLogin" } };
+        var buttons = new Button[providers.GetLength(0)];
+        for (int i = 0; i < buttons.Length; i++)
+            buttons[i] = Ui.Button(providers[i, 0], login.transform, h, providers[i, 1]);
         Ui.Async<PopupLogin>(login, buttons);
         h.PopupLogin = login;
 
@@ -204,9 +235,9 @@ public static class Scenes
         var email = Ui.Input("Email", emailLogin.transform);
         var passwd = Ui.Input("Passwd", emailLogin.transform);
         var el = Ui.Async<PopupEmailLogin>(emailLogin, new Button[] {
-            Ui.Button("EmailSignInButton", emailLogin.transform),
-            Ui.Button("CreateAccountButton", emailLogin.transform),
-            Ui.Button("ForgotPasswdButton", emailLogin.transform) }, email, passwd);
+            Ui.Button("EmailSignInButton", emailLogin.transform, h, "OnUIEmailSignIn"),
+            Ui.Button("CreateAccountButton", emailLogin.transform, h, "OnUICreateEmailAccountPopup"),
+            Ui.Button("ForgotPasswdButton", emailLogin.transform, h, "OnUIForgetPasswdPopup") }, email, passwd);
         el.Email = email;
         el.Passwd = passwd;
         h.PopupEmailLogin = emailLogin;
@@ -215,7 +246,7 @@ public static class Scenes
         var name = Ui.Input("Name", create.transform);
         var cEmail = Ui.Input("Email", create.transform);
         var cPasswd = Ui.Input("Passwd", create.transform);
-        var ec = Ui.Async<PopupEmailCreate>(create, new Button[] { Ui.Button("CreateButton", create.transform) }, name, cEmail, cPasswd);
+        var ec = Ui.Async<PopupEmailCreate>(create, new Button[] { Ui.Button("CreateButton", create.transform, h, "OnUICreateEmail") }, name, cEmail, cPasswd);
         ec.Name = name;
         ec.Email = cEmail;
         ec.Passwd = cPasswd;
@@ -223,7 +254,7 @@ public static class Scenes
 
         var reset = Popup(c, "PopupEmailReset");
         var rEmail = Ui.Input("Email", reset.transform);
-        Ui.Async<PopupEmailReset>(reset, new Button[] { Ui.Button("ResetButton", reset.transform) }, rEmail).Email = rEmail;
+        Ui.Async<PopupEmailReset>(reset, new Button[] { Ui.Button("ResetButton", reset.transform, h, "OnUIResetEmail") }, rEmail).Email = rEmail;
         h.PopupEmailReset = reset;
 
         var result = Popup(c, "PopupEmailResetResult");
@@ -232,8 +263,8 @@ public static class Scenes
 
         h.PopupMessage = c.Pm.PopupMessage;
         h.PopupConfirm = c.Pm.PopupConfirm;
-        h.PopupAddPoint = PopupAddPoint(c);
-        h.PopupRating = PopupRating(c);
+        h.PopupAddPoint = PopupAddPoint(c, h);
+        h.PopupRating = PopupRating(c, h);
     }
 
     // ---------------------------------------------------------------- LevelScene
@@ -256,8 +287,8 @@ public static class Scenes
         var ui = c.UI;
         l.Title = Ui.Text("Title", ui, "", 880);
         l.PointBar = Ui.PointBar("PointBar", ui);
-        Ui.Button("BackButton", ui);
-        Ui.Button("SettingButton", ui);
+        Ui.Button("BackButton", ui, l, "OnUIBackClick");
+        ScreenButtons(ui, l);
 
         var scroll = Ui.Rect("ScrollRect", ui, 0, 0);
         scroll.offsetMin = new Vector2(0, 200);
@@ -275,6 +306,7 @@ public static class Scenes
             var b = Ui.Button("LevelButton" + (i + 1), view);
             b.GetComponent<RectTransform>().sizeDelta = grid.cellSize;
             var lb = b.gameObject.AddComponent<LevelButton>();
+            Ui.Listen(b, lb, "OnButtonClick");
             lb.CellPrefab = c.Prefabs.CellImages;
             lb.LevelNoText = Ui.Text("LevelNoText", b.transform);
             lb.SmallLevelNoText = Ui.Text("SmallLevelNoText", b.transform, "", 200);
@@ -284,12 +316,12 @@ public static class Scenes
             l.LevelButtons[i] = lb;
         }
 
-        l.PopupOption = PopupOption(c);
+        l.PopupOption = PopupOption(c, l);
         l.ButtonSound = c.ButtonSound;
         l.ButtonMusic = c.ButtonMusic;
-        l.PopupAddPoint = PopupAddPoint(c);
-        l.PopupQuit = PopupQuit(c);
-        l.PopupRating = PopupRating(c);
+        l.PopupAddPoint = PopupAddPoint(c, l);
+        l.PopupQuit = PopupQuit(c, l);
+        l.PopupRating = PopupRating(c, l);
     }
 
     // ---------------------------------------------------------------- GameScene
@@ -343,8 +375,9 @@ public static class Scenes
         g.LevelNo = Ui.Text("LevelNo", ui, "", 880);
         g.Point = Ui.Text("Point", ui, "", 880);
         g.PointBar = Ui.PointBar("PointBar", ui);
-        Ui.Button("BackButton", ui);
-        Ui.Button("SettingButton", ui);
+        Ui.Button("BackButton", ui, g, "OnUIBackClick");
+        ScreenButtons(ui, g);
+        Ui.Button("PauseButton", ui, g, "OnUIPauseClick");
 
         g.HUD = Ui.Rect("HUD", ui, 1080, 120, 0, 700, false).gameObject;
         var hudRt = Ui.Rect("HUDProgress", g.HUD.transform, 600, 60);
@@ -355,7 +388,7 @@ public static class Scenes
         Markers.UnionWith(new[] { "GoldMark", "SilverMark" });
         SpinAnimator(hudRt.gameObject, "{0}Spin");
         g.HUDProgress = bar;
-        Ui.Button("AddSecondButton", g.HUD.transform);
+        Ui.Button("AddSecondButton", g.HUD.transform, g, "OnUIAddSecond");
 
         g.SuccessMedal = Ui.Image("SuccessMedal", ui, 300, 300).gameObject;
         SpinAnimator(g.SuccessMedal, "Success{0}Spin");
@@ -364,14 +397,14 @@ public static class Scenes
         g.Success.gameObject.AddComponent<Outline>();
         g.Fail = Ui.Text("Fail", ui, "Fail", 400, false);
         g.Fail.gameObject.AddComponent<Outline>();
-        g.NextBtn = Ui.Button("NextBtn", ui, false).GetComponent<Image>();
-        g.RetrySBtn = Ui.Button("RetrySBtn", ui, false).GetComponent<Image>();
-        g.RetryBtn = Ui.Button("RetryBtn", ui, false).GetComponent<Image>();
+        g.NextBtn = Ui.Button("NextBtn", ui, g, "OnUINext", active: false).GetComponent<Image>();
+        g.RetrySBtn = Ui.Button("RetrySBtn", ui, g, "OnUIRetry", active: false).GetComponent<Image>();
+        g.RetryBtn = Ui.Button("RetryBtn", ui, g, "OnUIRetry", active: false).GetComponent<Image>();
         g.PlusPoint = Ui.Text("PlusPoint", ui, "", 0, false);
         g.PlusPointIcon = Ui.Image("PlusPointIcon", g.PlusPoint.transform, 60, 60);
         g.FinishLevel = Ui.Image("FinishLevel", ui, 400, 120, false);
         g.FinishLevelNo = Ui.Text("FinishLevelNo", g.FinishLevel.transform);
-        g.TestResultLogBtn = Ui.Button("TestResultLogBtn", ui).gameObject;
+        g.TestResultLogBtn = Ui.Button("TestResultLogBtn", ui, g, "OnUITestServerResultLog").gameObject;
         g.TestResult = Ui.Text("TestResult", ui, "", -880);
         g.PauseText = Ui.Text("PauseText", ui, "Pause", 0, false).gameObject;
 
@@ -401,8 +434,8 @@ public static class Scenes
         Markers.UnionWith(new[] { "StartGoldMedal", "StartSilverMedal", "StartBronzeMedal" });
         g.PopupLevelStart = start;
 
-        g.PopupRating = PopupRating(c);
-        g.PopupOption = PopupOption(c);
+        g.PopupRating = PopupRating(c, g);
+        g.PopupOption = PopupOption(c, g);
         g.ButtonSound = c.ButtonSound;
         g.ButtonMusic = c.ButtonMusic;
 
@@ -414,7 +447,7 @@ public static class Scenes
         ps.AddSecondTexts = new Text[n];
         for (int i = 0; i < n; i++)
         {
-            ps.AddSecondBtns[i] = Ui.Button("AddSecondBtn" + i, add.transform);
+            ps.AddSecondBtns[i] = Ui.Button("AddSecondBtn" + i, add.transform, g, "OnUIAddSecondSelect", i);
             ps.AddSecondTexts[i] = Ui.Text("AddSecondText" + i, ps.AddSecondBtns[i].transform);
         }
         ps.GameTime = new Text[3];
@@ -427,25 +460,25 @@ public static class Scenes
         ps.NumberUpCurve = Ui.Curve(0, 1);
         ps.Audio = add.AddComponent<AudioSource>();
         ps.AudioDing = Ui.Clip("Ding");
-        ps.StartButton = Ui.Button("AddSecondStartButton", add.transform);
+        ps.StartButton = Ui.Button("AddSecondStartButton", add.transform, g, "OnUIAddSecondStart");
         g.PopupAddSecond = add;
 
-        g.PopupAddPoint = PopupAddPoint(c);
-        g.PopupQuit = PopupQuit(c);
+        g.PopupAddPoint = PopupAddPoint(c, g);
+        g.PopupQuit = PopupQuit(c, g);
 
         var complete = Popup(c, "PopupComplete");
         var pc = complete.AddComponent<PopupComplete>();
         pc.Message = Ui.Text("CompleteMessage", complete.transform);
         pc.Audio = complete.AddComponent<AudioSource>();
         pc.Clip = Ui.Clip("Complete");
-        Ui.Button("CompleteOkButton", complete.transform);
+        Ui.Button("CompleteOkButton", complete.transform, c.Pm, "HidePopup", complete);
         g.PopupComplete = complete;
 
         var fail = Popup(c, "PopupLevelFail");
         fail.AddComponent<PopupLevelFail>();
         Ui.Text("TimeOverText", fail.transform, "Time over", 300);
-        Ui.Button("BuySecondsButton", fail.transform);
-        Ui.Button("GiveUpButton", fail.transform);
+        Ui.Button("BuySecondsButton", fail.transform, g, "OnUIAddSecond");
+        Ui.Button("GiveUpButton", fail.transform, g, "OnUICloseLevelFail");
         g.PopupLevelFail = fail;
     }
 }

@@ -1,6 +1,7 @@
 // Small helpers that build UI objects the way the editor would have laid them out.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -71,15 +72,36 @@ internal static class Ui
         return Image(name, parent, 300, 120, active).gameObject.AddComponent<Button>();
     }
 
+    // The buttons' OnClick as the editor sets it: the calls a press makes, in order.
+    public static readonly ConditionalWeakTable<Button, Action> OnClick = new ConditionalWeakTable<Button, Action>();
+
+    // A button whose press calls target's public method (with arg where it takes one).
+    public static Button Button(string name, Transform parent, Component target, string method, object arg = null, bool active = true)
+    {
+        var b = Button(name, parent, active);
+        Listen(b, target, method, arg);
+        return b;
+    }
+
+    // Adds a call to the button's OnClick; a method the target lacks fails the scene build.
+    public static void Listen(Button button, Component target, string method, object arg = null)
+    {
+        var m = target.GetType().GetMethod(method, arg == null ? Type.EmptyTypes : new[] { arg.GetType() });
+        if (m == null)
+            throw new MissingMethodException(target.GetType().Name, method);
+        Action call = () => m.Invoke(target, arg == null ? null : new[] { arg }), before;
+        OnClick.AddOrUpdate(button, OnClick.TryGetValue(button, out before) ? before + call : call);
+    }
+
     public static InputField Input(string name, Transform parent)
     {
         return Image(name, parent, 700, 100).gameObject.AddComponent<InputField>();
     }
 
     // A toggle button (ButtonEx): image 0 shows "on", image 1 "off".
-    public static ButtonEx Toggle(string name, string on, string off, Transform parent)
+    public static ButtonEx Toggle(string name, string on, string off, Transform parent, Component target, string method)
     {
-        var b = Button(name, parent);
+        var b = Button(name, parent, target, method);
         var ex = b.gameObject.AddComponent<ButtonEx>();
         ex.Images = new GameObject[] { Image(on, b.transform).gameObject, Image(off, b.transform, active: false).gameObject };
         Scenes.Markers.Add(on);

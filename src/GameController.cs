@@ -858,7 +858,8 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 
 		float aniSec = 1.7f;
 		float[] incTime = new float[plusPoint];
-		float incInterval = aniSec / plusPoint;
+		// Steps are compared with CoroutinePlayer's rate, which runs 0..1, so they are spaced inside it.
+		float incInterval = 1f / plusPoint;
 		int index = 0;
 		bool isCheckPlus = true;
 

@@ -243,8 +243,13 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
 		// popups in a row.
 		if ( IsSupportBackSpace && Input.GetKey(KeyCode.Escape) && IsBackKeyPressed == false)
 		{
-			// The top popup is closed first. The quit popup appears only when no popup was open.
-			bool isClosePopup = PopupManager.I.CloseTopPopup();
+			// The top popup is closed first; the login prompt closes as its close button does, so a
+			// first launch still finishes start-up. The quit popup appears only when no popup was open.
+			bool isClosePopup = PopupManager.I.PeekPopup() == PopupLogin;
+			if ( isClosePopup )
+				OnUICloseLogin();
+			else
+				isClosePopup = PopupManager.I.CloseTopPopup();
 
             // 최상위 팝업이 아무것도 없는 경우
 			if ( isClosePopup == false )

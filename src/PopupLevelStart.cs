@@ -28,10 +28,11 @@ public class PopupLevelStart : MonoBehaviour
         else
             TimeLimit.text  = Lang.I.GetText("ID_NO_TIME_LIMIT");
 
-        // NotAlloc and Light show no medal.
+        // NotAlloc shows no medal; past Silver (Bronze, Light) shows the bronze mark, as CellImage does.
+        int shown = Mathf.Min((int)medal, Medals.Length) - 1;
         for (int i = 0; i < Medals.Length; ++i)
         {
-            Medals[i].SetActive((int)medal - 1 == i);
+            Medals[i].SetActive(shown == i);
         }
     }
 }

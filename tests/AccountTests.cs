@@ -19,32 +19,33 @@ public class AccountTests : GameTest
 
     void CreateEmailAccount(string name, string email, string passwd)
     {
-        Do("click OnUISignInPopup", "click OnUILoginEmailPopup", "click OnUICreateEmailAccountPopup",
+        Do("click SettingButton", "click SignInButton", "click EmailButton", "click CreateAccountButton",
             "type PopupEmailCreate.Name " + name, "type PopupEmailCreate.Email " + email,
-            "type PopupEmailCreate.Passwd " + passwd, "click OnUICreateEmail");
+            "type PopupEmailCreate.Passwd " + passwd, "click CreateButton");
     }
 
     void EmailSignIn(string email, string passwd)
     {
-        Do("type PopupEmailLogin.Email " + email, "type PopupEmailLogin.Passwd " + passwd, "click OnUIEmailSignIn");
+        Do("type PopupEmailLogin.Email " + email, "type PopupEmailLogin.Passwd " + passwd, "click EmailSignInButton");
     }
 
     void SignOut()
     {
-        Do("click OnUISettingClick", "click OnUISignOut", "click PopupConfirm.OnUIConfirm");
+        ClosePopups();
+        Do("click SettingButton", "click SignOutButton", "click ConfirmYesButton");
     }
 
     [Theory]
-    [InlineData("OnUILoginGoogle", SignInState.SignInType.Google, "player@example.com")]
-    [InlineData("OnUILoginGooglePlay", SignInState.SignInType.GooglePlay, "player@example.com")]
-    [InlineData("OnUILoginFacebook", SignInState.SignInType.Facebook, "player@example.com")]
-    [InlineData("OnUILoginTwitter", SignInState.SignInType.Twitter, "player@example.com")]
-    [InlineData("OnUILoginAnonymous", SignInState.SignInType.Anonymous, "Guest")]
-    public void SignInFromLoginPopup(string handler, SignInState.SignInType type, string name)
+    [InlineData("GoogleButton", SignInState.SignInType.Google, "player@example.com")]
+    [InlineData("GooglePlayButton", SignInState.SignInType.GooglePlay, "player@example.com")]
+    [InlineData("FacebookButton", SignInState.SignInType.Facebook, "player@example.com")]
+    [InlineData("TwitterButton", SignInState.SignInType.Twitter, "player@example.com")]
+    [InlineData("AnonymousButton", SignInState.SignInType.Anonymous, "Guest")]
+    public void SignInFromLoginPopup(string button, SignInState.SignInType type, string name)
     {
         StartHome();
         Assert.IsType<MyDatabaseLocal>(LevelUtil.I.MyDatabase);
-        Do("click OnUISignInPopup", "click " + handler);
+        Do("click SettingButton", "click SignInButton", "click " + button);
         Assert.Equal(type, SignType);
         Assert.Equal(name, FirebaseUtil.I.auth.GetDisplayName());
         Assert.Equal("PopupMessage", TopPopup());
@@ -59,7 +60,7 @@ public class AccountTests : GameTest
         StandIns.DeviceAccount.Name = "";
         try
         {
-            Do("click OnUISignInPopup", "click OnUILoginGoogle");
+            Do("click SettingButton", "click SignInButton", "click GoogleButton");
         }
         finally
         {
@@ -96,12 +97,12 @@ public class AccountTests : GameTest
         StartHome();
         CreateEmailAccount("Ann", "ann@example.com", "secret1");
         SignOut();
-        Do("click OnUISignInPopup", "click OnUILoginEmailPopup");
+        Do("click MessageOkButton", "click SignInButton", "click EmailButton");
         EmailSignIn("ann@example.com", "wrong-password");
         Assert.StartsWith("Sign-in failed.", Message());
         Assert.Equal(SignInState.SignInType.SignOut, SignType);
 
-        Do("click PopupManager.HidePopup PopupMessage");
+        Do("click MessageOkButton");
         EmailSignIn("ann@example.com", "secret1");
         Assert.Equal(SignInState.SignInType.Email, SignType);
         Assert.Equal("You are signed in.", Message());
@@ -112,9 +113,9 @@ public class AccountTests : GameTest
     public void EmailSignInAsksForEmptyFields()
     {
         StartHome();
-        Do("click OnUISignInPopup", "click OnUILoginEmailPopup", "click OnUIEmailSignIn");
+        Do("click SettingButton", "click SignInButton", "click EmailButton", "click EmailSignInButton");
         Assert.Equal("Please enter your e-mail address.", Message());
-        Do("click PopupManager.HidePopup PopupMessage", "type PopupEmailLogin.Email ann@example.com", "click OnUIEmailSignIn");
+        Do("click MessageOkButton", "type PopupEmailLogin.Email ann@example.com", "click EmailSignInButton");
         Assert.Equal("Please enter your password.", Message());
         Assert.Equal(SignInState.SignInType.SignOut, SignType);
     }
@@ -123,11 +124,11 @@ public class AccountTests : GameTest
     public void LoginPopupUsableAfterEmptyFieldMessage()
     {
         StartHome();
-        Do("click OnUISignInPopup", "click OnUILoginEmailPopup", "click OnUIEmailSignIn",
-            "click PopupManager.HidePopup PopupMessage", "click PopupManager.HidePopup PopupEmailLogin");
+        Do("click SettingButton", "click SignInButton", "click EmailButton", "click EmailSignInButton",
+            "click MessageOkButton", "key escape");
         Assert.Equal("PopupLogin", TopPopup());
         Assert.True(Object("LoginCloseButton").GetComponent<Button>().interactable);
-        Do("click GoogleButton.OnUILoginGoogle");
+        Do("click GoogleButton");
         Assert.Equal(SignInState.SignInType.Google, SignType);
     }
 
@@ -136,15 +137,14 @@ public class AccountTests : GameTest
     {
         StartHome();
         CreateEmailAccount("Ann", "ann@example.com", "secret1");
-        Do("click OnUISignInPopup", "click OnUILoginEmailPopup", "type PopupEmailLogin.Email ann@example.com",
-            "click OnUIForgetPasswdPopup");
+        Do("click MessageOkButton", "type PopupEmailLogin.Email ann@example.com", "click ForgotPasswdButton");
         Assert.Equal("ann@example.com", PopupManager.I.PeekPopup().GetComponent<PopupEmailReset>().Email.text);
-        Do("click OnUIResetEmail");
+        Do("click ResetButton");
         Assert.Equal("PopupEmailResetResult", TopPopup());
         Assert.Equal("A password reset e-mail was sent to ann@example.com.", PopupManager.I.PeekPopup().GetComponent<PopupEmailResetResult>().Message.text);
 
-        Do("click PopupManager.HidePopup PopupEmailResetResult", "click OnUIForgetPasswdPopup",
-            "type PopupEmailReset.Email nobody@example.com", "click OnUIResetEmail");
+        Do("key escape", "click ForgotPasswdButton",
+            "type PopupEmailReset.Email nobody@example.com", "click ResetButton");
         Assert.StartsWith("Failed. Please try again.", Message());
         Assert.Equal("PopupMessage", TopPopup());
     }
@@ -153,12 +153,12 @@ public class AccountTests : GameTest
     public void SignOutAfterConfirm()
     {
         StartHome();
-        Do("click OnUISignInPopup", "click OnUILoginGoogle", "click OnUISettingClick", "click OnUISignOut");
+        Do("click SettingButton", "click SignInButton", "click GoogleButton", "click MessageOkButton", "click SignOutButton");
         Assert.Equal("PopupConfirm", TopPopup());
         Assert.Equal("Sign out?", PopupManager.I.popupConfirm.Message.text);
         Assert.Equal(SignInState.SignInType.Google, SignType);
 
-        Do("click PopupConfirm.OnUIConfirm");
+        Do("click ConfirmYesButton");
         Assert.Equal(SignInState.SignInType.SignOut, SignType);
         Assert.Null(FirebaseUtil.I.auth.GetCurrentUser());
         Assert.Equal("You have signed out.", Message());
@@ -170,15 +170,16 @@ public class AccountTests : GameTest
     {
         StartHome();
         CreateEmailAccount("Ann", "ann@example.com", "secret1");
-        Do("click OnUISettingClick");
+        Do("click MessageOkButton", "key escape");
+        Assert.Equal("PopupOption", TopPopup());
         Assert.True(Object("DeleteAccountButton").activeInHierarchy);
-        Do("click OnUIDeleteAccount");
+        Do("click DeleteAccountButton");
         Assert.Equal("Delete your account? Your progress will be lost.", PopupManager.I.popupConfirm.Message.text);
-        Do("click PopupConfirm.OnUIConfirm");
+        Do("click ConfirmYesButton");
         Assert.Equal("Your account has been deleted.", Message());
         Assert.Equal(SignInState.SignInType.SignOut, SignType);
 
-        Do("click OnUISignInPopup", "click OnUILoginEmailPopup");
+        Do("click MessageOkButton", "click SignInButton", "click EmailButton");
         EmailSignIn("ann@example.com", "secret1");
         Assert.StartsWith("Sign-in failed.", Message());
         Assert.Equal(SignInState.SignInType.SignOut, SignType);
@@ -190,11 +191,12 @@ public class AccountTests : GameTest
         StartHome();
         CreateEmailAccount("Ann", "ann@example.com", "secret1");
         SignOut();
-        Do("click OnUISignInPopup", "click OnUILoginEmailPopup");
+        Do("click MessageOkButton", "click SignInButton", "click EmailButton");
         EmailSignIn("ann@example.com", "secret1");
-        Do("click OnUISettingClick", "click OnUIDeleteAccount", "click PopupConfirm.OnUIConfirm");
+        Do("click MessageOkButton", "click DeleteAccountButton", "click ConfirmYesButton");
         Assert.IsType<MyDatabaseLocal>(LevelUtil.I.MyDatabase);
-        Do("click OnUIAddPoint", "click OnUIRewardAdStart");
+        ClosePopups();
+        Do("click AddPointButton", "click RewardAdButton");
         Assert.Equal(300, LevelUtil.I.MyDatabase.Point);
     }
 
@@ -202,7 +204,9 @@ public class AccountTests : GameTest
     public void ProgressKeptInTheCloudWhileSignedIn()
     {
         StartHome();
-        Do("click OnUISignInPopup", "click OnUILoginGoogle", "click OnUIAddPoint", "click OnUIRewardAdStart");
+        Do("click SettingButton", "click SignInButton", "click GoogleButton");
+        ClosePopups();
+        Do("click AddPointButton", "click RewardAdButton");
         Assert.Equal(300, LevelUtil.I.MyDatabase.Point);
 
         Start();
@@ -220,14 +224,14 @@ public class AccountTests : GameTest
     public void AchievementsAndLeaderboardAfterGooglePlaySignIn()
     {
         StartHome();
-        Do("click OnUISettingClick");
+        Do("click SettingButton");
         Assert.False(Object("AchieveButton").activeInHierarchy);
         Assert.False(Object("LeaderBoardButton").activeInHierarchy);
-        Do("click OnUIHideSetting", "click OnUISignInPopup", "click OnUILoginGooglePlay", "click OnUISettingClick");
+        Do("click SignInButton", "click GooglePlayButton", "click MessageOkButton");
         Assert.True(Object("AchieveButton").activeInHierarchy);
         Assert.True(Object("LeaderBoardButton").activeInHierarchy);
 
-        string log = Logged(() => Do("click AchieveButton.OnUIAchieve", "click LeaderBoardButton.OnUILeaderBoard"));
+        string log = Logged(() => Do("click AchieveButton", "click LeaderBoardButton"));
         Assert.Contains("PlayGames: achievements", log);
         Assert.Contains("PlayGames: leaderboards (0), showing LEADERBOARD_ID_PLACEHOLDER", log);
         Assert.DoesNotContain("Exception", log);

@@ -28,7 +28,14 @@ public abstract class GameTest : IDisposable
     protected void StartHome()
     {
         Start();
-        Do("click OnUICloseLogin");
+        Do("click LoginCloseButton");
+    }
+
+    /// <summary>Closes the open popups with the back key, top first.</summary>
+    protected void ClosePopups()
+    {
+        for (int i = 0; i < 10 && TopPopup() != null; i++)
+            Do("key escape");
     }
 
     protected string Do(params string[] commands)

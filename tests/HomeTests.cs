@@ -19,7 +19,9 @@ public class HomeTests : GameTest
         Start();
         Assert.Equal("PopupLogin", TopPopup());
         Assert.False(Object("ButtonStart").activeSelf);
-        Do("click OnUICloseLogin");
+        // Buttons are pressed by name only: a handler's name is no button.
+        Assert.StartsWith("error: no button OnUICloseLogin (buttons shown: ", Do("click OnUICloseLogin"));
+        Do("click LoginCloseButton");
         Assert.Null(TopPopup());
         Assert.Equal("Egypt", TextOf("CityTitle0"));
         Assert.Equal("Babylonia", TextOf("CityTitle7"));
@@ -48,15 +50,15 @@ public class HomeTests : GameTest
         StartHome();
         SetProgress(52);
         Start();
-        Assert.StartsWith("nothing happens", Do("click CityBtn2.OnUIClick"));
+        Assert.StartsWith("nothing happens", Do("click CityBtn2"));
         Assert.Equal("HomeScene", Host.SceneName);
-        Do("click CityBtn1.OnUIClick");
+        Do("click CityBtn1");
         Assert.Equal("LevelScene", Host.SceneName);
         Assert.Equal(1, LevelUtil.I.CurrentCityIndex);
         Assert.Equal("Maya", TextOf("Title"));
 
         Start();
-        Do("click ButtonStart.OnUIStartClick");
+        Do("click ButtonStart");
         Assert.Equal("GameScene", Host.SceneName);
         Assert.Equal(52, LevelUtil.I.CurrentLevel);
         Assert.Equal("52", TextOf("LevelNo"));
@@ -66,7 +68,7 @@ public class HomeTests : GameTest
     public void SoundAndMusicTogglesMuteAndAreKept()
     {
         StartHome();
-        Do("click OnUISettingClick", "click ButtonSound.OnUISettingSound", "click ButtonMusic.OnUISettingMusic");
+        Do("click SettingButton", "click ButtonSound", "click ButtonMusic");
         AudioSource effect = Object("AudioEffect").GetComponent<AudioSource>();
         Assert.False(Preference.I.IsSoundOn);
         Assert.False(Preference.I.IsMusicOn);
@@ -76,7 +78,7 @@ public class HomeTests : GameTest
         Assert.False(Object("SoundOn").activeSelf);
 
         // A muted effect source plays nothing (the reward ad's point sound).
-        Do("click OptionCloseButton.OnUIHideSetting", "click OnUIAddPoint", "click OnUIRewardAdStart");
+        Do("click OptionCloseButton", "click AddPointButton", "click RewardAdButton");
         Assert.Equal(300, LevelUtil.I.MyDatabase.Point);
         Assert.Equal(0, effect.PlayedCount);
 
@@ -85,7 +87,7 @@ public class HomeTests : GameTest
         Assert.False(Preference.I.IsMusicOn);
         Assert.True(Object("AudioEffect").GetComponent<AudioSource>().mute);
         Assert.True(Music.I.GetComponent<AudioSource>().mute);
-        Do("click OnUISettingClick", "click ButtonSound.OnUISettingSound");
+        Do("click SettingButton", "click ButtonSound");
         Assert.True(Preference.I.IsSoundOn);
         Assert.False(Object("AudioEffect").GetComponent<AudioSource>().mute);
     }
@@ -94,7 +96,7 @@ public class HomeTests : GameTest
     public void TogglesShowTheSavedSettingAfterARestart()
     {
         StartHome();
-        Do("click OnUISettingClick", "click ButtonSound.OnUISettingSound");
+        Do("click SettingButton", "click ButtonSound");
         Start();
         Assert.True(Object("SoundOff").activeSelf);
         Assert.False(Object("SoundOn").activeSelf);
@@ -104,17 +106,18 @@ public class HomeTests : GameTest
     public void RewardAdAndAdClickGivePoints()
     {
         StartHome();
-        Do("click AddPointButton.OnUIAddPoint");
+        Do("click AddPointButton");
         Assert.Equal("PopupAddPoint", TopPopup());
         Assert.Equal("200", TextOf("RewardPoint"));
-        Do("click RewardAdButton.OnUIRewardAdStart", "wait 1");
+        Assert.StartsWith("error: no button TestPointUpButton", Do("click TestPointUpButton"));
+        Do("click RewardAdButton", "wait 1");
         Assert.Null(TopPopup());
         Assert.Equal(300, LevelUtil.I.MyDatabase.Point);
         Assert.Equal("300", TextOf("PointText"));
         Assert.Equal("AddPoint", Object("AudioEffect").GetComponent<AudioSource>().LastPlayed.name);
 
         // The viewer clicks the video: the click point comes on top of the reward.
-        Do("ad click", "click AddPointButton.OnUIAddPoint", "click RewardAdButton.OnUIRewardAdStart", "wait 1");
+        Do("ad click", "click AddPointButton", "click RewardAdButton", "wait 1");
         Assert.Equal(700, LevelUtil.I.MyDatabase.Point);
         Assert.Equal("700", TextOf("PointText"));
     }
@@ -123,10 +126,10 @@ public class HomeTests : GameTest
     public void RatingOpensTheStorePageOnceClosed()
     {
         StartHome();
-        Do("click OnUIRate");
+        Do("click RatingButton");
         Assert.Equal("PopupRating", TopPopup());
         Assert.Empty(Host.OpenedUrls);
-        Do("click RateButton.OnClosePopupAppRating");
+        Do("click RateButton");
         Assert.Null(TopPopup());
         Assert.Equal(new[] { "market://details?id=com.example.puzzlegame" }, Host.OpenedUrls);
     }
@@ -135,15 +138,15 @@ public class HomeTests : GameTest
     public void QuitPopupLinksToMyGameAndPowersOff()
     {
         Start("HomeScene", 1, "my_game_image_version=1");
-        Do("click OnUICloseLogin", "click OnUISettingPower");
+        Do("click LoginCloseButton", "click SettingButton", "click PowerButton");
         Assert.Equal("PopupQuit", TopPopup());
         Assert.True(Object("LinkButton").activeSelf);
         Assert.NotNull(FirebaseUtil.I.remoteConfig.MyGameImage);
         Assert.Same(FirebaseUtil.I.remoteConfig.MyGameImage, Object("LinkImage").GetComponent<Image>().sprite);
-        Do("click LinkButton.OnGoMyGame");
+        Do("click LinkButton");
         Assert.Equal(new[] { "market://details?id=com.example.mygame" }, Host.OpenedUrls);
         Assert.False(Host.QuitRequested);
-        Do("click PowerOffButton.OnUIPowerOff");
+        Do("click PowerOffButton");
         Assert.True(Host.QuitRequested);
     }
 
@@ -151,13 +154,13 @@ public class HomeTests : GameTest
     public void BackKeyClosesPopupsAsksToQuitAndStepsBackThroughScenes()
     {
         StartHome();
-        Do("click OnUISettingClick", "key escape");
+        Do("click SettingButton", "key escape");
         Assert.Null(TopPopup());
         Do("key escape");
         Assert.Equal("PopupQuit", TopPopup());
         // No "my game" image by default: the quit popup has no link.
         Assert.False(Object("LinkButton").activeSelf);
-        Do("key escape", "click OnUIStartClick");
+        Do("key escape", "click ButtonStart");
         Assert.Equal("GameScene", Host.SceneName);
         Do("key escape");
         Assert.Equal("LevelScene", Host.SceneName);

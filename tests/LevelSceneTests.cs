@@ -11,7 +11,7 @@ public class LevelSceneTests : GameTest
         StartHome();
         SetProgress(3);
         LevelUtil.I.MyDatabase.SetLevelMedal(2, Level.MedalType.Silver);
-        Do("click CityBtn0.OnUIClick");
+        Do("click CityBtn0");
         Assert.Equal("LevelScene", Host.SceneName);
         Assert.Equal("Egypt", TextOf("Title"));
         LevelButton[] buttons = UnityEngine.Object.FindObjectsOfType<LevelController>()[0].LevelButtons;
@@ -31,14 +31,27 @@ public class LevelSceneTests : GameTest
         Assert.True(buttons[3].Lock.activeSelf && buttons[49].Lock.activeSelf);
         Assert.Equal(0, buttons[3].Cells.childCount);
 
-        Do("click LevelButton4.OnButtonClick");
+        Do("click LevelButton4");
         Assert.Equal("LevelScene", Host.SceneName);
-        Do("click BackButton.OnUIBackClick");
+        Do("click BackButton");
         Assert.Equal("HomeScene", Host.SceneName);
 
-        Do("click CityBtn0.OnUIClick", "click LevelButton3.OnButtonClick");
+        Do("click CityBtn0", "click LevelButton3");
         Assert.Equal("GameScene", Host.SceneName);
         Assert.Equal(3, LevelUtil.I.CurrentLevel);
         Assert.Equal("3", TextOf("LevelNo"));
+    }
+
+    [Fact]
+    public void LevelScreenSettingsRewardAdAndRating()
+    {
+        StartHome();
+        Do("click CityBtn0", "click SettingButton", "click OptionCloseButton");
+        Assert.Null(TopPopup());
+        Do("click AddPointButton", "click RewardAdButton", "wait 1");
+        Assert.Equal(300, LevelUtil.I.MyDatabase.Point);
+        Do("click RatingButton", "click RateLaterButton");
+        Assert.Null(TopPopup());
+        Assert.Empty(Host.OpenedUrls);
     }
 }

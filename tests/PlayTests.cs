@@ -24,7 +24,7 @@ public class PlayTests : GameTest
     public void CompleteLevelIsWonSavedAndRetried()
     {
         StartHome();
-        Do("click OnUIStartClick");
+        Do("click ButtonStart");
         Assert.Equal("PopupLevelStart", TopPopup());
         Assert.Equal("Connect every tile.", TextOf("Mission"));
         // A tap while the level is still being introduced turns nothing.
@@ -41,8 +41,10 @@ public class PlayTests : GameTest
         Assert.Equal(110, LevelUtil.I.MyDatabase.Point);
         Assert.Equal("Gold Medal", TextOf("MedalText"));
         Assert.True(Shown("NextBtn") && Shown("RetrySBtn"));
+        // [slips 2] 1: the Point label counts up to the new total.
+        WaitUntil(() => TextOf("Point") == "110", 3);
 
-        Do("click RetrySBtn.OnUIRetry");
+        Do("click RetrySBtn");
         Assert.Equal("GameScene", Host.SceneName);
         Assert.Equal("1", TextOf("LevelNo"));
         Assert.True(Shown("StartGoldMedal"));
@@ -59,7 +61,7 @@ public class PlayTests : GameTest
     {
         StartHome();
         SetProgress(4);
-        Do("click OnUIStartClick", "wait 2");
+        Do("click ButtonStart", "wait 2");
         Assert.Equal(Level.LevelGameType.Connect, LevelUtil.I.LoadLevel(4, false).GameType);
         // Tapping an empty tile turns nothing.
         Cell empty = Controller().CellMngr.Cells[0, 0];
@@ -74,7 +76,7 @@ public class PlayTests : GameTest
         Assert.Equal(Level.MedalType.Gold, LevelUtil.I.MyDatabase.GetLevelMedal(4));
         Assert.Equal(110, LevelUtil.I.MyDatabase.Point);
 
-        Do("click NextBtn.OnUINext");
+        Do("click NextBtn");
         Assert.Equal(5, LevelUtil.I.CurrentLevel);
         Assert.Equal("5", TextOf("LevelNo"));
         Assert.Equal("Level 5", TextOf("StartLevelNo"));
@@ -98,20 +100,22 @@ public class PlayTests : GameTest
         Assert.False(Shown("Warning"));
 
         // 100 points buy 10 seconds but not 20.
-        Do("click BuySecondsButton.OnUIAddSecond");
+        Do("click BuySecondsButton");
         Assert.Equal("PopupAddSecond", TopPopup());
-        Assert.StartsWith("nothing happens", Do("click AddSecondBtn1.OnUIAddSecondSelect 1"));
-        Do("click AddSecondBtn0.OnUIAddSecondSelect 0");
+        Assert.StartsWith("nothing happens", Do("click AddSecondStartButton"));
+        Assert.StartsWith("nothing happens", Do("click AddSecondBtn1"));
+        Assert.Equal(100, LevelUtil.I.MyDatabase.Point);
+        Do("click AddSecondBtn0");
         Assert.Equal(0, LevelUtil.I.MyDatabase.Point);
         Assert.Equal("10", TextOf("HUDSecond"));
         Assert.False(Object("AddSecondBtn0").GetComponent<Button>().interactable);
-        Do("click AddSecondStartButton.OnUIAddSecondStart", "wait 2");
+        Do("click AddSecondStartButton", "wait 2");
         Assert.Null(TopPopup());
         Assert.Equal("8", TextOf("HUDSecond"));
 
         // Out of time again: giving up fails the level.
         WaitUntil(() => TopPopup() == "PopupLevelFail", 10);
-        Do("click GiveUpButton.OnUICloseLevelFail");
+        Do("click GiveUpButton");
         Assert.Null(TopPopup());
         Assert.True(Shown("Fail"));
         WaitUntil(() => Shown("RetryBtn"), 5);
@@ -127,7 +131,7 @@ public class PlayTests : GameTest
         SetProgress(50);
         Start();
         Assert.Equal("Egypt - 50", TextOf("StartText"));
-        Do("click OnUIStartClick", "wait 2");
+        Do("click ButtonStart", "wait 2");
         Solve();
         Assert.Equal("PopupComplete", TopPopup());
         Assert.Equal("You have completed Egypt!", TextOf("CompleteMessage"));
@@ -141,14 +145,14 @@ public class PlayTests : GameTest
     {
         // Switched off in remote config, nothing is sent.
         Start("HomeScene", 1, "is_write_result_log=0");
-        Do("click OnUICloseLogin", "click OnUIStartClick", "wait 2");
+        Do("click LoginCloseButton", "click ButtonStart", "wait 2");
         int count = GameServer.ResultLogs.Count;
-        Do("click TestResultLogBtn.OnUITestServerResultLog");
+        Do("click TestResultLogBtn");
         Assert.Equal(count, GameServer.ResultLogs.Count);
         Assert.Equal("", TextOf("TestResult"));
 
         Start("GameScene", 3);
-        Do("wait 2", "click TestResultLogBtn.OnUITestServerResultLog");
+        Do("wait 2", "click TestResultLogBtn");
         Assert.Equal(count + 1, GameServer.ResultLogs.Count);
         GameServer.ResultLog row = GameServer.ResultLogs.Last();
         Assert.Equal(3, row.Level);
@@ -178,5 +182,28 @@ public class PlayTests : GameTest
         Do("tap 0 0");
         Assert.Equal((rotate + 1) % 4, cell.Rotate);
         Assert.False(Shown("Hand"));
+    }
+
+    [Fact]
+    public void DebugPointButtonsOnTheGameScreen()
+    {
+        Start("GameScene", 5);
+        Do("wait 2", "click AddPointButton", "type PopupAddPoint.ChangePoint 50", "click TestPointUpButton");
+        Assert.Equal(150, LevelUtil.I.MyDatabase.Point);
+        Do("click TestPointDownButton");
+        Assert.Equal(100, LevelUtil.I.MyDatabase.Point);
+    }
+
+    [Fact]
+    public void PauseStopsTheClock()
+    {
+        Start("GameScene", 6);
+        Do("wait 3");
+        string running = TextOf("HUDSecond");
+        Do("wait 2", "click PauseButton");
+        string paused = TextOf("HUDSecond");
+        Assert.NotEqual(running, paused);
+        Do("wait 3");
+        Assert.Equal(paused, TextOf("HUDSecond"));
     }
 }

@@ -141,7 +141,7 @@ public class RuleTests : GameTest
     {
         StartHome();
         Assert.Equal("Egypt", TextOf("CityTitle0"));
-        Do("click CityBtn0.OnUIClick");
+        Do("click CityBtn0");
         Assert.Equal("LevelScene", Host.SceneName);
         Assert.Equal("Egypt", TextOf("Title"));
     }
@@ -153,7 +153,7 @@ public class RuleTests : GameTest
         Start("GameScene", level: 5);
         AudioSource effect = Object("AudioEffect").GetComponent<AudioSource>();
         Assert.False(effect.mute);
-        Do("click OnUISettingClick", "click ButtonSound.OnUISettingSound", "click OnUIAddPoint", "click OnUIRewardAdStart");
+        Do("click SettingButton", "click ButtonSound", "click OptionCloseButton", "click AddPointButton", "click RewardAdButton");
         Assert.False(Preference.I.IsSoundOn);
         Assert.True(effect.mute);
         Assert.Equal(300, LevelUtil.I.MyDatabase.Point);
@@ -168,5 +168,30 @@ public class RuleTests : GameTest
         Preference.I.AdDisplaySecond = 2.5f;
         typeof(Preference).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Assert.Equal(2.5f, Preference.I.AdDisplaySecond);
+    }
+
+    // [slips 2] 2: a level won with bronze keeps its mark on the start popup after a restart.
+    [Fact]
+    public void BronzeMedalShownAfterARestart()
+    {
+        StartHome();
+        SetProgress(3);
+        LevelUtil.I.MyDatabase.SetLevelMedal(2, Level.MedalType.Bronze);
+        LevelUtil.I.MyDatabase.Save();
+        Start();
+        Do("click CityBtn0", "click LevelButton2");
+        Assert.Equal("PopupLevelStart", TopPopup());
+        Assert.True(Object("StartBronzeMedal").activeSelf);
+        Assert.False(Object("StartGoldMedal").activeSelf || Object("StartSilverMedal").activeSelf);
+    }
+
+    // [slips 2] 3: the back key on the first sign-in prompt still finishes start-up.
+    [Fact]
+    public void BackKeyOnTheFirstSignInPromptFinishesStartUp()
+    {
+        Start();
+        Do("key escape");
+        Assert.Null(TopPopup());
+        Assert.True(Object("ButtonStart").activeSelf && Object("CityBtnParent").activeSelf);
     }
 }
