@@ -89,7 +89,8 @@ internal static class Ui
         var m = target.GetType().GetMethod(method, arg == null ? Type.EmptyTypes : new[] { arg.GetType() });
         if (m == null)
             throw new MissingMethodException(target.GetType().Name, method);
-        Action call = () => m.Invoke(target, arg == null ? null : new[] { arg }), before;
+        object[] args = arg == null ? null : new[] { arg };
+        Action call = () => m.Invoke(target, args), before;
         OnClick.AddOrUpdate(button, OnClick.TryGetValue(button, out before) ? before + call : call);
     }
 
