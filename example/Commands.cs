@@ -167,8 +167,17 @@ public static class Commands
         return null;
     }
 
-    // The shown button of that name; its OnClick runs on the frame thread at the start of the next
-    // frame, like the event system's (an exception in a handler is logged and the game goes on).
+    static bool Under(Transform t, Transform parent)
+    {
+        for (; t != null; t = t.parent)
+            if (t == parent)
+                return true;
+        return false;
+    }
+
+    // The shown button of that name, unless the popup mask lies over it; its OnClick runs on the frame
+    // thread at the start of the next frame, like the event system's (an exception in a handler is
+    // logged and the game goes on).
     static string Click(string name)
     {
         Button button = null;
@@ -187,6 +196,9 @@ public static class Commands
             return "error: no button " + name + " (buttons shown: " + string.Join(", ", shown) + ")";
         if (!button.gameObject.activeInHierarchy)
             return "nothing happens: " + name + " is not shown";
+        var pm = FindComponent<PopupManager>();
+        if (pm != null && pm.Mask.activeInHierarchy && !Under(button.transform, pm.PopupedParent.transform))
+            return "nothing happens: " + name + " is behind the popup";
         Action handler;
         if (!button.interactable || !Ui.OnClick.TryGetValue(button, out handler))
             return "nothing happens: " + name + " is off";

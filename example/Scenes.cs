@@ -62,8 +62,9 @@ public static class Scenes
         var pm = pmRt.gameObject.AddComponent<PopupManager>();
         pm.AudioSource = pmRt.gameObject.AddComponent<AudioSource>();
         pm.Canvas = c.Canvas.gameObject;
-        pm.Mask = Ui.Image("PopupMask", pmRt, 1080, 1920, false).gameObject;
+        // The mask lies between the earlier popups and the top one: only the top popup takes a press.
         pm.PopupParent = Ui.Rect("PopupParent", pmRt, 1080, 1920).gameObject;
+        pm.Mask = Ui.Image("PopupMask", pmRt, 1080, 1920, false).gameObject;
         pm.PopupedParent = Ui.Rect("PopupedParent", pmRt, 1080, 1920).gameObject;
         pm.SandClock = Ui.Image("SandClock", pmRt, 200, 200, false).gameObject;
         pm.WaitPopup = Ui.Image("WaitPopup", pmRt, 600, 300, false).gameObject;
@@ -461,6 +462,7 @@ public static class Scenes
         ps.Audio = add.AddComponent<AudioSource>();
         ps.AudioDing = Ui.Clip("Ding");
         ps.StartButton = Ui.Button("AddSecondStartButton", add.transform, g, "OnUIAddSecondStart");
+        Ui.Button("AddSecondCloseButton", add.transform, g, "OnUIAddSecondStart");
         g.PopupAddSecond = add;
 
         g.PopupAddPoint = PopupAddPoint(c, g);

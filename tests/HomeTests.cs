@@ -21,8 +21,12 @@ public class HomeTests : GameTest
         Assert.False(Object("ButtonStart").activeSelf);
         // Buttons are pressed by name only: a handler's name is no button.
         Assert.StartsWith("error: no button OnUICloseLogin (buttons shown: ", Do("click OnUICloseLogin"));
+        // Only the prompt's own buttons take a press while it is open.
+        Assert.Equal("nothing happens: SettingButton is behind the popup", Do("click SettingButton"));
+        Assert.Equal("PopupLogin", TopPopup());
         Do("click LoginCloseButton");
         Assert.Null(TopPopup());
+        Assert.True(Object("ButtonStart").activeInHierarchy);
         Assert.Equal("Egypt", TextOf("CityTitle0"));
         Assert.Equal("Babylonia", TextOf("CityTitle7"));
         Assert.True(IsOpen("CityBtn0"));

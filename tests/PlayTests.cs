@@ -125,6 +125,20 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void ClosingTheAddSecondsPopupFailsTheLevel()
+    {
+        Start("GameScene", 6);
+        LevelUtil.I.MyDatabase.Point = 0;
+        WaitUntil(() => TopPopup() == "PopupLevelFail", 66);
+        Do("click BuySecondsButton");
+        Assert.Equal("nothing happens: GiveUpButton is behind the popup", Do("click GiveUpButton"));
+        Do("click AddSecondCloseButton");
+        Assert.Null(TopPopup());
+        Assert.Equal(0, GameServer.ResultLogs.Last().IsSuccess);
+        WaitUntil(() => Shown("RetryBtn"), 5);
+    }
+
+    [Fact]
     public void Level50CompletesTheCity()
     {
         StartHome();

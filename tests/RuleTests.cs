@@ -153,7 +153,7 @@ public class RuleTests : GameTest
         Start("GameScene", level: 5);
         AudioSource effect = Object("AudioEffect").GetComponent<AudioSource>();
         Assert.False(effect.mute);
-        Do("click SettingButton", "click ButtonSound", "click OptionCloseButton", "click AddPointButton", "click RewardAdButton");
+        Do("wait 2", "click SettingButton", "click ButtonSound", "click OptionCloseButton", "click AddPointButton", "click RewardAdButton");
         Assert.False(Preference.I.IsSoundOn);
         Assert.True(effect.mute);
         Assert.Equal(300, LevelUtil.I.MyDatabase.Point);
