@@ -66,7 +66,8 @@ public class Cell : MonoBehaviour
         else
         {
             // Clearing completion restores the connected or normal sprite, whichever matches the
-            // current state.
+            // current state, and the turn for Rotate.
+            gameObject.transform.eulerAngles = new Vector3(0, 0, Angle[Rotate]);
             if (isUsedConnect)
                 Renderer.sprite = SpritesConnected[SubType];
             else

@@ -275,11 +275,13 @@ public class CellMngr : MonoBehaviour
 
     /// <summary>
     /// Depth-first search. exceptRotate is the side the search came in from, so it does not step
-    /// straight back. Visited cells are not skipped, so loops are cut off only by the 150-step
-    /// limit. It returns true only once every finish cell has been reached.
+    /// straight back. A cell already visited is not searched again, so a ring of linked pipes does
+    /// not use up the 150-step limit. It returns true only once every finish cell has been reached.
     /// </summary>
     private bool FindFinishCell(Cell cell, ref int pathCnt, ref int findFinishCnt, int exceptRotate)
     {
+        if (cell.IsUsedConnect)
+            return false;
         pathCnt += 1;
         cell.IsUsedConnect = true;
 

@@ -79,8 +79,8 @@ class CoroutinePlayer
         }
 
         float timeThough = 0;
-        // The values list is sized from totalValues, while the loop walks curves, so the two lists
-        // must be the same length.
+        // The values list is sized from totalValues, and the loop walks it; with curves, the two
+        // lists must be the same length.
         int cnt = totalValues.Count;
         List<float> values = new List<float>();
         for (int i = 0; i < cnt; i++)
@@ -92,7 +92,7 @@ class CoroutinePlayer
             if (timeThough > animationSec) timeThough = animationSec;
 
             float rate = timeThough / animationSec;
-            for (int i = 0; i < curves.Count; i++)
+            for (int i = 0; i < cnt; i++)
             {
                 if (curves == null)
                     values[i] = rate * totalValues[i];

@@ -33,7 +33,7 @@ public class Database
         // Setting raw JSON replaces the whole user node, so any key missing from jsonStr is
         // deleted.
         root.Child("users").Child(userid).SetRawJsonValueAsync(jsonStr).ContinueWith(task => {
-            if (task.IsFaulted) 
+            if (task.IsFaulted || task.IsCanceled) 
             {
                 action(FirebaseUtil.Result.Fail);
             }
@@ -119,7 +119,7 @@ public class Database
             // The flag is cleared as soon as the first read finishes, whether it succeeded, failed
             // or found nothing.
             isFirstGetData = false;
-            if (task.IsFaulted) 
+            if (task.IsFaulted || task.IsCanceled) 
             {
                 action(FirebaseUtil.DBResult.Fail, null);
             }
@@ -146,7 +146,7 @@ public class Database
     {
         root.Child("users").Child(userid).GetValueAsync().ContinueWith(task => {
             isFirstGetData = false;
-            if (task.IsFaulted) 
+            if (task.IsFaulted || task.IsCanceled) 
             {
                 action(FirebaseUtil.DBResult.Fail, null);
             }

@@ -444,9 +444,14 @@ public class AuthEmail : AuthBase
 
     public void SignIn(string email, string password, System.Action<FirebaseUtil.Result, string> action)
     {        
-        // A cancelled task is not checked, so it falls through to the success path.
         auth.SignInWithEmailAndPasswordAsync(email, password).ContinueWith(task =>
         {
+            if (task.IsCanceled)
+            {
+                action(FirebaseUtil.Result.Cancel, string.Empty);
+                return;
+            }
+
             if (task.IsFaulted)
             {
                 action(FirebaseUtil.Result.Fail, GetExceptionMessage(task.Exception));
@@ -467,6 +472,12 @@ public class AuthEmail : AuthBase
         // Requires a signed-in user; CurrentUser is used without a null check.
         auth.CurrentUser.DeleteAsync().ContinueWith(task =>
         {
+            if (task.IsCanceled)
+            {
+                action(FirebaseUtil.Result.Cancel, string.Empty);
+                return;
+            }
+
             if (task.IsFaulted)
             {
                 action(FirebaseUtil.Result.Fail, GetExceptionMessage(task.Exception));

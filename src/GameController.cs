@@ -271,9 +271,9 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 
 	private void CheckBackspace()
 	{
-		// GetKey stays true while the key is held, so the flag plus the 0.4 s delay stop repeated
-		// scene loads.
-		if (IsSupportBackSpace && Input.GetKey(KeyCode.Escape))
+		// GetKeyDown is true only on the frame the key goes down, so a held key loads no more
+		// scenes; the flag plus the 0.4 s delay stop repeated scene loads.
+		if (IsSupportBackSpace && Input.GetKeyDown(KeyCode.Escape))
 		{
 			if (IsBackKeyPressed == false) {
 				GotoLevelScene ();
@@ -788,7 +788,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
         Outline outLine = text.GetComponent<Outline>();
         Image medalImage = SuccessMedal.GetComponent<Image>();
         Color effectColor = outLine.effectColor;
-		Color color = Success.color;
+		Color color = text.color;
 		Color medalColor = medalImage.color;
         Color medalTextColor = MedalText.color;
 		do {

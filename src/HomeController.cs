@@ -238,10 +238,9 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
 	//
 	void CheckBackspace()
 	{
-		// GetKey stays true for every frame the key is held. IsBackKeyPressed and the 0.4 s
-		// coroutine limit it to one action per press, so a single press cannot close several
-		// popups in a row.
-		if ( IsSupportBackSpace && Input.GetKey(KeyCode.Escape) && IsBackKeyPressed == false)
+		// GetKeyDown is true only on the frame the key goes down, so a press that is held acts
+		// once. IsBackKeyPressed and the 0.4 s coroutine keep quick presses apart as well.
+		if ( IsSupportBackSpace && Input.GetKeyDown(KeyCode.Escape) && IsBackKeyPressed == false)
 		{
 			// The top popup is closed first; the login prompt closes as its close button does, so a
 			// first launch still finishes start-up. The quit popup appears only when no popup was open.
@@ -336,6 +335,8 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
             GameObject btnGo = CityBtns[i];
             CityBtn cityBtn  = btnGo.GetComponent<CityBtn>();
             cityBtn.SetCityIndex(i);
+            // InitUI runs again after a sign-in, sign-out or reload, so the handler is added once.
+            cityBtn.OnCityClick -= OnCityClick;
             cityBtn.OnCityClick += OnCityClick;
 
             bool isOpenCity = (i <= maxOpenCity);

@@ -33,6 +33,7 @@ public class Initializer : MonoBehaviour
 	public void InitStart()
     {
 		isFinishInitialize = false;
+		state = InitState.None;
 		StartCoroutine(CoInitialize());
 		// The coroutine has already run one pass and seen None, so the FirebaseInit set here is
 		// processed on its next poll.
@@ -272,8 +273,13 @@ public class Initializer : MonoBehaviour
 		{
 			yield return www;
 
+			// Without the image the start-up goes on to Login, as with no image version.
 			if (www.error != null)
-				throw new Exception("WWW download had an error:" + www.error);
+			{
+				Debug.Log("WWW download had an error:" + www.error);
+				ProcessInitialize(InitState.Login);
+				yield break;
+			}
 			
 			AssetBundle bundle = www.assetBundle;
 
@@ -284,6 +290,7 @@ public class Initializer : MonoBehaviour
 
 			Image img = obj.GetComponent<Image> ();
 			FirebaseUtil.I.remoteConfig.MyGameImage = img.sprite;
+			Destroy(obj);
 				
 			// Passing false keeps the loaded assets alive, so the sprite stored above stays valid
 			// after the bundle is released.

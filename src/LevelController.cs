@@ -90,12 +90,12 @@ public class LevelController : MonoBehaviour, IRewardEventReceiver
     }
 
     /// <summary>
-    /// GetKey stays true on every frame the key is held. The IsBackKeyPressed flag and
-    /// CoBlockBackKey stop repeated scene loads for 0.4 s.
+    /// GetKeyDown is true only on the frame the key goes down, so a held key loads no more
+    /// scenes. The IsBackKeyPressed flag and CoBlockBackKey stop repeated scene loads for 0.4 s.
     /// </summary>
     void CheckBackspace()
     {
-        if (!IsSupportBackSpace || !Input.GetKey(KeyCode.Escape) || IsBackKeyPressed)
+        if (!IsSupportBackSpace || !Input.GetKeyDown(KeyCode.Escape) || IsBackKeyPressed)
             return;
 
         GotoHomeScene();

@@ -50,6 +50,14 @@ public class MyDatabaseRemote : MyDatabase
                         action();
                 });
             }
+            else
+            {
+                // A failed read keeps the defaults in memory, so the caller is not left waiting.
+                InitCityData();
+
+                if (action != null)
+                    action();
+            }
         });
     }
 

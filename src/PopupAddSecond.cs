@@ -26,6 +26,7 @@ public class PopupAddSecond : MonoBehaviour
     private Vector3[]   GameTimeAddPos  = new Vector3[3];
     private RectTransform[]   RectGameTime     = new RectTransform[3];
     private RectTransform[]   RectGameTimeAdd  = new RectTransform[3];
+    private Coroutine   CountUp;
 
 
     /// <summary>
@@ -140,7 +141,10 @@ public class PopupAddSecond : MonoBehaviour
     {
         StartButton.gameObject.SetActive(true);
         GameSecond  += second;
-        StartCoroutine(CoIncGameSec());
+        // One count-up at a time: a new one takes over from the current second.
+        if (CountUp != null)
+            StopCoroutine(CountUp);
+        CountUp = StartCoroutine(CoIncGameSec());
     }
 
     IEnumerator CoIncGameSec()

@@ -89,11 +89,13 @@ public class PopupManager : MonoBehaviour {
 
     /// <summary>
     /// Pushes the pop-up on top and moves the earlier ones back under PopupParent, then plays the
-    /// scale-in. The callback runs when the animation ends.
+    /// scale-in. A pop-up that is already open moves to the top, so it is listed once. The callback
+    /// runs when the animation ends.
     /// </summary>
     public void ShowPopup(GameObject popup, PopupFinish callback = null) {
         AudioSource.PlayOneShot(AudioPopupShow);
 
+        PopupList.Remove(popup);
         PopupList.Add(popup);
         PopupCnt = PopupList.Count;
 

@@ -375,6 +375,7 @@ public class Preference: ScriptableObject {
 
         _noAdCnt = EncryptedPlayerPrefs.GetInt("NoAdCnt", 0);
         _serverUrl = EncryptedPlayerPrefs.GetString("ServerUrl", string.Empty);
+        _lastPlayLevel = EncryptedPlayerPrefs.GetInt("LastPlayLevel", 0);
     }
 
 }

@@ -152,6 +152,10 @@ public class HomeTests : GameTest
         Assert.False(Host.QuitRequested);
         Do("click PowerOffButton");
         Assert.True(Host.QuitRequested);
+
+        // #19 10: when the image can't be downloaded, start-up still finishes.
+        Start("HomeScene", 1, "my_game_image_version=1", "my_game_image_url=" + GameServer.Url + "/missing");
+        Assert.True(Object("ButtonStart").activeSelf);
     }
 
     [Fact]

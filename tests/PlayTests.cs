@@ -185,6 +185,9 @@ public class PlayTests : GameTest
         Assert.Same(option, PopupManager.I.PeekPopup());
         Assert.Same(PopupManager.I.PopupedParent.transform, option.transform.parent);
         Assert.True(Shown("PopupMask"));
+        // #19 7: shown again while open, it is still one popup.
+        PopupManager.I.ShowPopup(option);
+        Do("wait 0.5");
         PopupManager.I.HidePopup(option);
         Do("wait 0.5");
         Assert.Null(PopupManager.I.PeekPopup());

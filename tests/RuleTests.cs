@@ -104,6 +104,21 @@ public class RuleTests : GameTest
         }
     }
 
+    // #19 1: the start (1,0) opens into four crosses that link in a ring; the way on to the finish
+    // (0,2) leaves the ring on the side the search tries last, through the corner (0,1).
+    [Fact]
+    public void ConnectPathIsFoundPastARing()
+    {
+        Start("GameScene", level: 4);
+        string[] lines = (string[])typeof(LevelUtil).GetField("LevelLines", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelUtil.I);
+        lines[3] = "3 3 1 0 0 0 0 0 0 0S0344F44 000000000 000000200 -0-00-2--";
+        Host.LoadScene("GameScene");
+        // A cross turned keeps every join.
+        Do("wait 2", "tap 2 2", "wait 3");
+        Assert.Equal("Gold Medal", TextOf("MedalText"));
+        Assert.Equal(5, LevelUtil.I.CurrentLevel);
+    }
+
     [Fact]
     public void AlteredStoredPointReadsAsDefault()
     {
@@ -160,14 +175,16 @@ public class RuleTests : GameTest
         Assert.Equal(0, effect.PlayedCount);
     }
 
-    // [slips] 1: AdDisplaySecond is read back under the name it is stored under.
+    // [slips] 1: AdDisplaySecond is read back under the name it is stored under; #19 11: so is the
+    // level last played.
     [Fact]
-    public void AdDisplaySecondSurvivesReload()
+    public void SettingsSurviveReload()
     {
-        StartHome();
+        Start("GameScene", level: 5);
         Preference.I.AdDisplaySecond = 2.5f;
         typeof(Preference).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Assert.Equal(2.5f, Preference.I.AdDisplaySecond);
+        Assert.Equal(5, Preference.I.LastPlayLevel);
     }
 
     // [slips 2] 2: a level won with bronze keeps its mark on the start popup after a restart.
