@@ -87,9 +87,9 @@ public class CellMngr : MonoBehaviour
         {
             Hand.transform.localScale = CellScale;
             Vector3 pos = Cells[1, 0].transform.position;
-            Sprite sprite1 = Hand.GetComponent<SpriteRenderer>().sprite;
-            float width = sprite1.rect.width / sprite1.pixelsPerUnit;
-            float height = sprite1.rect.height / sprite1.pixelsPerUnit;
+            Sprite handSprite = Hand.GetComponent<SpriteRenderer>().sprite;
+            float width = handSprite.rect.width / handSprite.pixelsPerUnit;
+            float height = handSprite.rect.height / handSprite.pixelsPerUnit;
             pos.x += width * 0.4f;
             pos.y -= height * 0.4f;
             Hand.transform.position = pos;
@@ -110,7 +110,7 @@ public class CellMngr : MonoBehaviour
         Sprite sprite = cell.SpritesNormal[0];
 
         //Size
-        float wdith; 
+        float scale; 
         float sprWidth = sprite.rect.width / sprite.pixelsPerUnit;
         int minCon = DEFAULT_COL_CNT;
         // Grids are treated as at least 5 by 5, so small boards do not get oversized tiles.
@@ -121,8 +121,8 @@ public class CellMngr : MonoBehaviour
         float cellWidth = gameAreaSize.x / (col + 2);
         float cellHeight = gameAreaSize.y / (row + 2);
         CellWidth = cellWidth < cellHeight ? cellWidth : cellHeight;//가로 세로 중 최소 값을 사용
-        wdith = CellWidth / sprWidth;//실제 블럭 수 계산에 따른 가로 크기
-        CellScale = new Vector3(wdith, wdith, 1); 
+        scale = CellWidth / sprWidth;//실제 블럭 수 계산에 따른 가로 크기
+        CellScale = new Vector3(scale, scale, 1); 
 
         //Start Pos
         float startX, startY;

@@ -21,17 +21,17 @@ class CoroutinePlayer
             yield break;
         }
 
-        float timeThough = 0; 
+        float elapsedSec = 0; 
         do
         {
-            timeThough += Time.deltaTime;
-            if (timeThough > animationSec) timeThough = animationSec;
+            elapsedSec += Time.deltaTime;
+            if (elapsedSec > animationSec) elapsedSec = animationSec;
 
-            float rate = timeThough / animationSec;
+            float rate = elapsedSec / animationSec;
             onRun(rate);
 
             yield return null;
-        } while (timeThough != animationSec);
+        } while (elapsedSec != animationSec);
 
         if (onFinish != null)
             onFinish();
@@ -50,20 +50,20 @@ class CoroutinePlayer
             yield break;
         }
 
-        float timeThough = 0;
+        float elapsedSec = 0;
         do
         {
-            timeThough += Time.deltaTime;
-            if (timeThough > animationSec) timeThough = animationSec;
+            elapsedSec += Time.deltaTime;
+            if (elapsedSec > animationSec) elapsedSec = animationSec;
 
-            float rate = timeThough / animationSec;
+            float rate = elapsedSec / animationSec;
             if (curve == null)
                 onRun(rate);
             else
                 onRun(curve.Evaluate(rate) * totalValue);
 
             yield return null;
-        } while (timeThough != animationSec);
+        } while (elapsedSec != animationSec);
 
         if (onFinish != null)
             onFinish();
@@ -78,7 +78,7 @@ class CoroutinePlayer
             yield break;
         }
 
-        float timeThough = 0;
+        float elapsedSec = 0;
         // The values list is sized from totalValues, and the loop walks it; with curves, the two
         // lists must be the same length.
         int cnt = totalValues.Count;
@@ -88,10 +88,10 @@ class CoroutinePlayer
 
         do
         {
-            timeThough += Time.deltaTime;
-            if (timeThough > animationSec) timeThough = animationSec;
+            elapsedSec += Time.deltaTime;
+            if (elapsedSec > animationSec) elapsedSec = animationSec;
 
-            float rate = timeThough / animationSec;
+            float rate = elapsedSec / animationSec;
             for (int i = 0; i < cnt; i++)
             {
                 if (curves == null)
@@ -102,7 +102,7 @@ class CoroutinePlayer
             onRun(values);
 
             yield return null;
-        } while (timeThough != animationSec);
+        } while (elapsedSec != animationSec);
 
         if (onFinish != null)
             onFinish();

@@ -66,12 +66,12 @@ public class FacebookUtil
             return;
         }
 
-        List<string> permisions = new List<string>();
-        permisions.Add("public_profile");
-        permisions.Add("email");
+        List<string> permissions = new List<string>();
+        permissions.Add("public_profile");
+        permissions.Add("email");
 
         FB.LogInWithReadPermissions(
-            permisions,
+            permissions,
             result =>
             {
                 // Checked before Cancelled, so a cancelled login that also leaves the user logged

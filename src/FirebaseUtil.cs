@@ -538,7 +538,7 @@ public class AuthGoogle : AuthBase
         base.SignOut();
     }
 
-    public void Signin(System.Action<FirebaseUtil.Result, string> action)
+    public void SignIn(System.Action<FirebaseUtil.Result, string> action)
     {
         // Configuration must be set before each SignIn; Init has to have run first.
         GoogleSignIn.Configuration = configuration;
@@ -677,12 +677,12 @@ public class AuthGooglePlay : AuthBase
         });
     }
 
-    public void ReportAchivement(string achievementID, double progress, System.Action<bool> action)
+    public void ReportAchievement(string achievementID, double progress, System.Action<bool> action)
     {        
         PlayGamesPlatform.Instance.ReportProgress(achievementID, progress, action);
     }
 
-    public void ShowAchivementUI()
+    public void ShowAchievementUI()
     {
         PlayGamesPlatform.Instance.ShowAchievementsUI();
     }

@@ -61,7 +61,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 
 	public GameObject HUD;
 	public ProgressBar HUDProgress;
-	private const float WARNING_BLICK_BEGIN_SECOND = 5f;
+	private const float WARNING_BLINK_BEGIN_SECOND = 5f;
 	public Spine.Unity.SkeletonAnimation Spark2;
 
 	public GameObject PopupLevelStart;
@@ -297,10 +297,10 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 	private void Init () {
 		
 		float offsetTop;
-		Vector2 gamePosOffset = CalcGamePosWordOffset (out offsetTop);
+		Vector2 gameAreaSize = CalcGameAreaWorldSize (out offsetTop);
 		// The second argument is true only when the level already has a medal and is not a shuffle
 		// level.
-		CellMngr.Create (Level, (LevelUtil.I.MyDatabase.GetLevelMedal (Level.LevelNo) != Level.MedalType.NotAlloc && !Level.IsShuffle), offsetTop, gamePosOffset);
+		CellMngr.Create (Level, (LevelUtil.I.MyDatabase.GetLevelMedal (Level.LevelNo) != Level.MedalType.NotAlloc && !Level.IsShuffle), offsetTop, gameAreaSize);
 		CellMngr.OnCompleteGame += OnSuccessGame;
 		CellMngr.OnStartEffect += OnStartEffect;
         FinishLevelNo.text = LevelNo.text = LevelUtil.I.CurrentLevel.ToString ();
@@ -314,7 +314,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 		FirebaseAnalytics.LogEvent (FirebaseAnalytics.EventLogin);
 	}
 
-	private Vector2 CalcGamePosWordOffset(out float offsetTop)
+	private Vector2 CalcGameAreaWorldSize(out float offsetTop)
 	{
 		
 		// The screen's top-right corner in world space. Doubling it gives the full view size,
@@ -437,9 +437,9 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
         int checkMedalIdx = 0;
 
 		Animator animator = HUDProgress.GetComponent<Animator> ();
-		string[] animatioName = {"GoldSpin", "SilverSpin", "BronzeSpin"};
+		string[] animationNames = {"GoldSpin", "SilverSpin", "BronzeSpin"};
 
-        float curWarnSec = WARNING_BLICK_BEGIN_SECOND;
+        float curWarnSec = WARNING_BLINK_BEGIN_SECOND;
         bool isWarnOn = true;
         do {
             //Pause 동안 대기한다.
@@ -473,7 +473,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 			// Only two drops are possible, so Bronze is the lowest result the timer can give.
 			if (checkMedalIdx < 2 && iUseSec > Level.Medal [checkMedalIdx]) {
 				AudioEffect.PlayOneShot (AudioHideMedal);
-				animator.Play (animatioName [checkMedalIdx]);
+				animator.Play (animationNames [checkMedalIdx]);
                 checkMedalIdx++;
 				if (checkMedalIdx == 1)
 					MedalResult = Level.MedalType.Silver;
@@ -502,7 +502,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
                     IsPauseGame = false;
 
 					remainSec = GameSecond - useSec;
-					curWarnSec = WARNING_BLICK_BEGIN_SECOND;
+					curWarnSec = WARNING_BLINK_BEGIN_SECOND;
 					isWarnOn = true;
                 }
                 else if (waitReturn == GameChecker.WaitReturn.Fail)
@@ -622,7 +622,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 		case 8: achieveKey = "ACHIEVEMENT_ID_8"; break;
 		}
 		float per = 100f;
-		FirebaseUtil.I.auth.googlePlay.ReportAchivement(achieveKey, per, delegate(bool isSuccess){});
+		FirebaseUtil.I.auth.googlePlay.ReportAchievement(achieveKey, per, delegate(bool isSuccess){});
 	}
 	/// <summary>
 	/// Gold 3, Silver 2, Bronze 1, anything else 0.
@@ -637,8 +637,8 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 		}
 		return score;
 	}
-	private void GooglePlayReportLeadboardScore(int score) {
-		FirebaseUtil.I.auth.googlePlay.ReportScore("LEADERBOARD_ID", LevelUtil.I.MyDatabase.Score + score, delegate(bool result2){});
+	private void GooglePlayReportLeaderboardScore(int score) {
+		FirebaseUtil.I.auth.googlePlay.ReportScore("LEADERBOARD_ID", LevelUtil.I.MyDatabase.Score + score, delegate(bool isSuccess){});
 	}
 
 	void OnSuccessGame() {
@@ -687,7 +687,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 		if (FirebaseUtil.I.auth.state.SignType == SignInState.SignInType.GooglePlay) {
 			// Reports Score plus this level's score before Score is updated below, so the
 			// leaderboard gets the new total.
-			GooglePlayReportLeadboardScore (score);
+			GooglePlayReportLeaderboardScore (score);
 		}
 
 		string[] medalName = {"Gold Medal", "Silver Medal", "Bronze Medal"};
@@ -1090,7 +1090,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 	}
 
 	public void OnUIAchieve() {
-		FirebaseUtil.I.auth.googlePlay.ShowAchivementUI ();
+		FirebaseUtil.I.auth.googlePlay.ShowAchievementUI ();
 	}
 
 	public void OnUILeaderBoard() {

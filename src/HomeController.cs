@@ -464,7 +464,7 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
         PreLogin();
 
         FirebaseUtil.I.auth.CheckAndReadySignIn(SignInState.SignInType.Google);
-        FirebaseUtil.I.auth.google.Signin((FirebaseUtil.Result result, string message) => {
+        FirebaseUtil.I.auth.google.SignIn((FirebaseUtil.Result result, string message) => {
             PostLogin(result, message);
         });
     }
@@ -703,7 +703,7 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
 
     public void OnUIAchieve()
     {
-        FirebaseUtil.I.auth.googlePlay.ShowAchivementUI();
+        FirebaseUtil.I.auth.googlePlay.ShowAchievementUI();
     }
 
     public void OnUILeaderBoard()

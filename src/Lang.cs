@@ -7,7 +7,7 @@ public class LangPack
 {
     public int Code;
     public string CodeName;
-    public Dictionary<string, object> Dictonary = new Dictionary<string, object>();
+    public Dictionary<string, object> Dictionary = new Dictionary<string, object>();
 
     public LangPack() { }
 
@@ -19,7 +19,7 @@ public class LangPack
         // than returning false.
         Code = int.Parse(dictionary["code"].ToString());
         CodeName = dictionary["codeName"].ToString();
-        Dictonary = dictionary["Dictionary"] as Dictionary<string, object>;
+        Dictionary = dictionary["Dictionary"] as Dictionary<string, object>;
 
         return true;
     }
@@ -137,12 +137,12 @@ public class Lang : ScriptableObject
             index = (int)SelectLanguage;
 
         // A missing key falls back to the trimmed key itself rather than an empty string.
-        if (LangPacks[index].Dictonary.ContainsKey(key) == false)
+        if (LangPacks[index].Dictionary.ContainsKey(key) == false)
         {
             resultText = key;
         }
         else
-            resultText = LangPacks[index].Dictonary[key] as string;
+            resultText = LangPacks[index].Dictionary[key] as string;
 
         return resultText;
     }

@@ -94,7 +94,7 @@ public class LevelButton : MonoBehaviour
 
         Color   color = image.color;
         Color   colorT = text.color;
-        const float transpaentMin = 0.0f;
+        const float transparentMin = 0.0f;
         const float ani = 0.7f;
 
         while ( true )
@@ -113,13 +113,13 @@ public class LevelButton : MonoBehaviour
                     {
                         // In phase 0 the image fades out while the number fades in, and phase 1
                         // reverses this. Each fade takes 0.7 s and is followed by a 0.7 s hold.
-                        color.a = (1.0f - t/ani) * (1.0f-transpaentMin);
-                        colorT.a = (t/ani) * (1.0f-transpaentMin) + transpaentMin;
+                        color.a = (1.0f - t/ani) * (1.0f-transparentMin);
+                        colorT.a = (t/ani) * (1.0f-transparentMin) + transparentMin;
                     }
                     else
                     {
-                        color.a = (t/ani) * (1.0f-transpaentMin) + transpaentMin;
-                        colorT.a = (1.0f - t/ani) * (1.0f-transpaentMin);
+                        color.a = (t/ani) * (1.0f-transparentMin) + transparentMin;
+                        colorT.a = (1.0f - t/ani) * (1.0f-transparentMin);
                     }
 
                     image.color = color;

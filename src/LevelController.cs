@@ -158,11 +158,11 @@ public class LevelController : MonoBehaviour, IRewardEventReceiver
         for (int i = 0; i < LevelButtons.Length; ++i)
         {
             int     lv = city.beginLevel + i;
-            // A button is open only for levels strictly below MyLevel, while OnClickLevel also
+            // Only levels strictly below MyLevel have a result to draw, while OnClickLevel also
             // accepts MyLevel itself.
-            bool    isOpen = lv < LevelUtil.I.MyDatabase.MyLevel;
+            bool    hasLevelData = lv < LevelUtil.I.MyDatabase.MyLevel;
             LevelButtons[i].size = gridLayoutGroup.cellSize;
-            LevelButtons[i].SetLevel(lv, isOpen);
+            LevelButtons[i].SetLevel(lv, hasLevelData);
             // Each run of InitCity adds another handler with +=.
             LevelButtons[i].OnClickLevel += OnClickLevel;
 
@@ -259,7 +259,7 @@ public class LevelController : MonoBehaviour, IRewardEventReceiver
 
     public void OnUIAchieve()
     {
-        FirebaseUtil.I.auth.googlePlay.ShowAchivementUI();
+        FirebaseUtil.I.auth.googlePlay.ShowAchievementUI();
     }
 
     public void OnUILeaderBoard()

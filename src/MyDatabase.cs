@@ -45,7 +45,7 @@ public abstract class MyDatabase
     public void InitCityData()
     {
         // Lang keys, one per city, in play order. The count must equal CITY_CNT.
-        string[] index  = {
+        string[] cityNames = {
                                 "ID_EGYPT", 
                                 "ID_MAYA",      
                                 "ID_INCA",      
@@ -62,7 +62,7 @@ public abstract class MyDatabase
         for (int i = 0; i < CITY_CNT; ++i)
         {
             Cities[i]               = new City();
-            Cities[i].cityName      = index[i];
+            Cities[i].cityName      = cityNames[i];
             // City i starts at level 1 + 50i: 1, 51, 101, and so on.
             Cities[i].beginLevel    = 1 + i * LEVEL_PER_CITY;
 

@@ -40,9 +40,9 @@ public class MyDatabaseRemote : MyDatabase
                 // For a new user, the default record is written first. The in-memory fields are
                 // then filled from the same defaults, and setResult is not checked.
                 FirebaseUtil.I.database.SetUserData(id, FirebaseUtil.I.database.GetDefaultDBJson(), (setResult) => {
-                    string result2 = string.Empty;
-                    FirebaseUtil.I.database.GetDefaultData(out MyLevel, out result2, out Point, out Score);
-                    StrToLevel(result2);
+                    string levelResults = string.Empty;
+                    FirebaseUtil.I.database.GetDefaultData(out MyLevel, out levelResults, out Point, out Score);
+                    StrToLevel(levelResults);
 
                     InitCityData();
 

@@ -101,18 +101,18 @@ public class PopupAddSecond : MonoBehaviour
     void SetSecond(int second, bool isSetNext, bool[] isChanges=null)
     {
         int ss;
-        int[] ten = new int[3];
+        int[] digits = new int[3];
 
         // 125 s becomes 2, 0, 5. Minutes are not limited to one digit, so 600 s shows "10" in the
         // first field.
-        ss      = second % 60;
-        ten[0]  = second / 60;        // 분
-        ten[1]  = ss / 10;  // 초
-        ten[2]  = ss % 10;  // 초
+        ss          = second % 60;
+        digits[0]   = second / 60;        // 분
+        digits[1]   = ss / 10;  // 초
+        digits[2]   = ss % 10;  // 초
 
         for (int i = 0; i < 3; ++i)
         {
-            GameTime[i].text        = ten[i].ToString();
+            GameTime[i].text        = digits[i].ToString();
         }
 
         if(isSetNext)
@@ -120,18 +120,18 @@ public class PopupAddSecond : MonoBehaviour
             // isChanges marks the digits that differ between second and second + 1, and only those
             // slide. 59 → 60 changes all three digits; 12 → 13 changes only the last.
             if (isChanges == null) return;
-            int[] nextTen       = new int[3];
+            int[] nextDigits    = new int[3];
 
             int next            = second + 1;
             ss                  = next % 60;
-            nextTen[0]          = next / 60;        // 분
-            nextTen[1]          = ss / 10;  // 초
-            nextTen[2]          = ss % 10;  // 초
+            nextDigits[0]       = next / 60;        // 분
+            nextDigits[1]       = ss / 10;  // 초
+            nextDigits[2]       = ss % 10;  // 초
             
             for (int i = 0; i < 3; ++i)
             {
-                GameTimeAdd[i].text = nextTen[i].ToString();
-                isChanges[i]        = (ten[i] == nextTen[i])? false : true;
+                GameTimeAdd[i].text = nextDigits[i].ToString();
+                isChanges[i]        = (digits[i] == nextDigits[i])? false : true;
             }
 
         }

@@ -17,7 +17,7 @@ public class PopupConfirm : PopupAsyncAction
     public ConfirmMode  Mode;
     public Confirm      OnConfirm;
 
-    public void SetMessgae(string message, ConfirmMode mode)
+    public void SetMessage(string message, ConfirmMode mode)
     {
         Message.text= message;
         Mode        = mode;

@@ -74,7 +74,7 @@ public class PopupManager : MonoBehaviour {
     void OnEnable() {
     }
 
-    int GetPopup(GameObject popup) {
+    int IndexOfPopup(GameObject popup) {
         for (int i = 0; i < PopupList.Count; i++) {
             if (PopupList[i] == popup) {
                 return i;
@@ -191,7 +191,7 @@ public class PopupManager : MonoBehaviour {
         AudioSource.PlayOneShot(AudioPopupHide);
 
         StartCoroutine(CoHidePopupInternal(popup, () => {
-            int index = GetPopup(popup);
+            int index = IndexOfPopup(popup);
             if (index < 0) {
                 return;
             }
@@ -222,7 +222,7 @@ public class PopupManager : MonoBehaviour {
         // list.
         yield return StartCoroutine(CoHidePopupInternal(popup, callback));
 
-        int index = GetPopup(popup);
+        int index = IndexOfPopup(popup);
         if (index < 0) {
             yield break;
         }
@@ -302,7 +302,7 @@ public class PopupManager : MonoBehaviour {
     }
 
     public void Confirm(string message, PopupConfirm.ConfirmMode mode) {
-        popupConfirm.SetMessgae(T(message), mode);
+        popupConfirm.SetMessage(T(message), mode);
         ShowPopup(PopupConfirm);
     }
 
