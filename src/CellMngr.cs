@@ -42,8 +42,7 @@ public class CellMngr : MonoBehaviour
         {
             for (int c = 0; c < Level.Col; c++)
             {
-                int type = 0;
-                type = Level.Cells[c, r].Type;
+                int type = Level.Cells[c, r].Type;
 
                 int index;
                 // Prefab index is the type itself below 10, 6 for start cells, and 7 for anything
@@ -112,10 +111,9 @@ public class CellMngr : MonoBehaviour
         //Size
         float scale; 
         float sprWidth = sprite.rect.width / sprite.pixelsPerUnit;
-        int minCon = DEFAULT_COL_CNT;
         // Grids are treated as at least 5 by 5, so small boards do not get oversized tiles.
-        int col = Level.Col >= minCon ? Level.Col : minCon;
-        int row = Level.Row >= minCon ? Level.Row : minCon;
+        int col = Level.Col >= DEFAULT_COL_CNT ? Level.Col : DEFAULT_COL_CNT;
+        int row = Level.Row >= DEFAULT_COL_CNT ? Level.Row : DEFAULT_COL_CNT;
         // One extra cell of margin is left on each side. Example: a width of 7 with 5 columns
         // gives 7/7 = 1.
         float cellWidth = gameAreaSize.x / (col + 2);
@@ -472,10 +470,8 @@ public class CellMngr : MonoBehaviour
     {
         //게임 히어리 그리기 
         float t = 0f;
-        // These initial values are overwritten; the fade lasts 1 second.
-        float ani = 0.7f;
-        t = 0;
-        ani = 1.0f;
+        // The fade lasts 1 second.
+        float ani = 1.0f;
         // Every cell gets the colour taken from cell [0,0], with only alpha animated.
         Color color = Cells[0, 0].Renderer.color;
         for (int r = 0; r < Level.Row; r++)

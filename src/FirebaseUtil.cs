@@ -459,8 +459,6 @@ public class AuthEmail : AuthBase
             }
 
             // User has successfully signed in
-            Firebase.Auth.FirebaseUser user = task.Result;
-
             state.SignType = SignInState.SignInType.Email;
 
             action(FirebaseUtil.Result.Success, string.Empty);
@@ -578,8 +576,6 @@ public class AuthGoogle : AuthBase
             }
             
             // User has successfully signed in
-            Firebase.Auth.FirebaseUser user = task.Result;
-
             state.SignType = SignInState.SignInType.Google;
             action(FirebaseUtil.Result.Success, string.Empty);
         });
@@ -670,8 +666,6 @@ public class AuthGooglePlay : AuthBase
             }
             
             // User has successfully signed in
-            Firebase.Auth.FirebaseUser user = task.Result;
-
             state.SignType = SignInState.SignInType.GooglePlay;
             action(FirebaseUtil.Result.Success, string.Empty);
         });
@@ -769,8 +763,6 @@ public class AuthFacebook : AuthBase
                 state.SignType = SignInState.SignInType.Facebook;
 
                 // User has successfully signed in
-                Firebase.Auth.FirebaseUser user = task.Result;
-
                 action(FirebaseUtil.Result.Success, string.Empty);
             });
         });
@@ -822,8 +814,6 @@ public class AuthTwitter : AuthBase
             }
 
             // User has successfully signed in
-            Firebase.Auth.FirebaseUser user = task.Result;
-
             state.SignType = SignInState.SignInType.Twitter;
             action(FirebaseUtil.Result.Success, string.Empty);
             });        
@@ -853,8 +843,6 @@ public class AuthAnonymous : AuthBase
             }
 
             // User has successfully signed in
-            Firebase.Auth.FirebaseUser user = task.Result;
-
             state.SignType = SignInState.SignInType.Anonymous;            
             action(FirebaseUtil.Result.Success, string.Empty);
         });

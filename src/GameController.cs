@@ -360,7 +360,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 
 	void OnFinishAnimationProgress(int medal) {
 		// Medal indices arrive 1-based, and the progress bar's marks are 0-based.
-		HUDProgress.GetComponent<ProgressBar> ().SetActiveMedal (false, medal - 1);      
+		HUDProgress.SetActiveMedal (false, medal - 1);      
 	}
 
 	private void InitUI() {		
@@ -1005,8 +1005,8 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 				// and not from the total.
 				UpdateUIGameSec (GameSecond, GameSecond - useSec, false);        
 				AudioEffect.PlayOneShot(AudioAddPoint);
-				PointBar.GetComponent<PointBar> ().DecPoint (point);
-				PopupAddSecond.GetComponent<PopupAddSecond> ().PointBar.GetComponent<PointBar> ().DecPoint (point);
+				PointBar.DecPoint (point);
+				PopupAddSecond.GetComponent<PopupAddSecond> ().PointBar.DecPoint (point);
 				UpdateUIPoint ();
 				IsRetry = true;
 			} else if (result == FirebaseUtil.Result.Fail) {
@@ -1080,13 +1080,13 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 
 	void IncPointEffect(int point){
 		AudioEffect.PlayOneShot(AudioAddPoint);
-		PointBar.GetComponent<PointBar> ().IncPoint (point);
-		PopupAddSecond.GetComponent<PopupAddSecond> ().PointBar.GetComponent<PointBar> ().IncPoint (point);
+		PointBar.IncPoint (point);
+		PopupAddSecond.GetComponent<PopupAddSecond> ().PointBar.IncPoint (point);
 	}
 	void DecPointEffect(int point){
 		AudioEffect.PlayOneShot (AudioAddPoint);
-		PointBar.GetComponent<PointBar> ().DecPoint (point);
-		PopupAddSecond.GetComponent<PopupAddSecond> ().PointBar.GetComponent<PointBar> ().DecPoint (point);
+		PointBar.DecPoint (point);
+		PopupAddSecond.GetComponent<PopupAddSecond> ().PointBar.DecPoint (point);
 	}
 
 	public void OnUIAchieve() {

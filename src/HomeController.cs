@@ -751,7 +751,7 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
     private void IncPointEffect(int point)
     {
         AudioEffect.PlayOneShot(AudioAddPoint);
-        PointBar.GetComponent<PointBar>().IncPoint( point );
+        PointBar.IncPoint( point );
     }
 
     public void OnUIInviteFriend()

@@ -90,7 +90,7 @@ public class LevelButton : MonoBehaviour
     IEnumerator CoBlinkCurrentLevel()
     {
         Image   image = Unlock.GetComponent<Image>();
-        Text    text = LevelNoText.GetComponent<Text>();
+        Text    text = LevelNoText;
 
         Color   color = image.color;
         Color   colorT = text.color;

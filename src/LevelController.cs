@@ -307,7 +307,7 @@ public class LevelController : MonoBehaviour, IRewardEventReceiver
     void IncPointEffect(int point)
     {
         AudioEffect.PlayOneShot(AudioAddPoint);
-        PointBar.GetComponent<PointBar>().IncPoint(point);
+        PointBar.IncPoint(point);
     }
 
     public void OnUISettingPower()

@@ -48,9 +48,7 @@ public class PointConfig {
         InvitePoint = int.Parse(tokens[index++]);
         InviteReceivePoint = int.Parse(tokens[index++]);
         
-        int count = 0;
-
-        count = int.Parse(tokens[index++]);
+        int count = int.Parse(tokens[index++]);
         EarnPoints.Clear();
         for (int i = 0; i < count; i++) {
             EarnPoints.Add(new EarnPoint(
