@@ -32,7 +32,7 @@ public class CityBtn : MonoBehaviour
         Title.text = Lang.I.GetText(city.cityName);
         Vector2 size = rtProgressBar.sizeDelta;
         // Fifty completed levels fill the bar. Example: 25 completed gives half of ProgressMax.
-        size.x = ProgressMax * city.completeLevel / 50;
+        size.x = ProgressMax * city.completeLevel / MyDatabase.LEVEL_PER_CITY;
         rtProgressBar.sizeDelta = size;
     }
 

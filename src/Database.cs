@@ -173,7 +173,7 @@ public class Database
         return String.Format("{{\"{0}\":{1}, \"{2}\":\"{3}\", \"{4}\":\"{5}\", \"{6}\":\"{7}\"}}",
                 "MyLevel", 1,
                 "LevelResults", String.Empty,
-                "Point", 100,
+                "Point", Constant.InitialPoint,
                 "Score", 0);
     }
 
@@ -185,7 +185,7 @@ public class Database
     {
         level = 1;
         results = String.Empty;
-        point = 100;
+        point = Constant.InitialPoint;
         score = 0;
     }
 }

@@ -609,7 +609,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 	private void GooglePlayReportAchieve(int level) {
 		// Called only for multiples of 50, so levels 50..400 map to keys 1..8. Any other level
 		// leaves the key empty.
-		int cityNum = level / 50;
+		int cityNum = level / MyDatabase.LEVEL_PER_CITY;
 		string achieveKey = string.Empty;
 		switch (cityNum) {
 		case 1: achieveKey = "ACHIEVEMENT_ID_1"; break;
@@ -657,7 +657,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 
 		// Must be computed before CurrentLevel is advanced. It is true only when clearing the
 		// player's highest level and that level is a multiple of 50.
-		bool isCityComplete = (LevelUtil.I.CurrentLevel == LevelUtil.I.MyDatabase.MyLevel && LevelUtil.I.CurrentLevel % 50 == 0);
+		bool isCityComplete = (LevelUtil.I.CurrentLevel == LevelUtil.I.MyDatabase.MyLevel && LevelUtil.I.CurrentLevel % MyDatabase.LEVEL_PER_CITY == 0);
         
 		Music.I.SetClipType(Music.ClipType.None);
         AudioMusic.Stop();
@@ -707,14 +707,14 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 		//다음 레벨로 CurrentLevel 증가
 		LevelUtil.I.CurrentLevel += 1;
 		// Levels cap at 400, so clearing the last level replays it.
-		if (LevelUtil.I.CurrentLevel > 400) //마지막 레벨까지 클리어한 유저는 계속 마지막 레벨만 하도록 한다.
-			LevelUtil.I.CurrentLevel = 400;
+		if (LevelUtil.I.CurrentLevel > MyDatabase.LEVEL_CNT) //마지막 레벨까지 클리어한 유저는 계속 마지막 레벨만 하도록 한다.
+			LevelUtil.I.CurrentLevel = MyDatabase.LEVEL_CNT;
 
 		if (LevelUtil.I.MyDatabase.MyLevel < LevelUtil.I.CurrentLevel)
 			LevelUtil.I.MyDatabase.MyLevel = LevelUtil.I.CurrentLevel;
 		LevelUtil.I.MyDatabase.Save ();
 		// Zero-based city, 50 levels each. Level 50 gives 0 and level 51 gives 1.
-		LevelUtil.I.CurrentCityIndex = (LevelUtil.I.CurrentLevel - 1)/ 50;
+		LevelUtil.I.CurrentCityIndex = (LevelUtil.I.CurrentLevel - 1)/ MyDatabase.LEVEL_PER_CITY;
 
 		StartCoroutine(CoSuccessGameEffect(MedalResult, currentPoint, plusPoint));
 	}

@@ -223,7 +223,7 @@ public class LevelController : MonoBehaviour, IRewardEventReceiver
 
         // Clamps to the content height: 50 levels at two per row make 25 rows, minus the visible
         // height. With 200 and 1000 the limit is 5000 - 1000 = 4000.
-        float maxDistance = viewHeight * 50f * 0.5f - rectH;
+        float maxDistance = viewHeight * MyDatabase.LEVEL_PER_CITY * 0.5f - rectH;
         if (viewSpace > maxDistance)
             viewSpace   = maxDistance;
 

@@ -9,7 +9,7 @@ public abstract class MyDatabase
 {
     public int      MyLevel         = 1;
     public List<byte>        LevelResults    = new List<byte>();
-    public int      Point           = 100;
+    public int      Point           = Constant.InitialPoint;
     public int      Score;
     public City[]           Cities;
 

@@ -14,7 +14,7 @@ public class MyDatabaseLocal : MyDatabase
         // Clamps MyLevel so a stored value past the last level cannot reach beyond the city data.
         if (MyLevel > LEVEL_CNT)
             MyLevel = LEVEL_CNT;
-        Point   = EncryptedPlayerPrefs.GetInt("Point", 100);
+        Point   = EncryptedPlayerPrefs.GetInt("Point", Constant.InitialPoint);
         Score   = EncryptedPlayerPrefs.GetInt("Score", 0);
         StrToLevel(EncryptedPlayerPrefs.GetString("LevelResults", string.Empty));
 
