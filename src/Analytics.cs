@@ -23,13 +23,13 @@ public class Analytics
     {
         // The failed level goes in the generic value parameter, not the standard level parameter
         // used by the clear event.
-        FirebaseAnalytics.LogEvent("level_fail", FirebaseAnalytics.ParameterValue, level);
+        FirebaseAnalytics.LogEvent(Constant.EventLevelFail, FirebaseAnalytics.ParameterValue, level);
     }
 
     public void EventLogAd(int playCnt)
     {
         //광고 노출
-        FirebaseAnalytics.LogEvent("ad", FirebaseAnalytics.ParameterValue, playCnt);
+        FirebaseAnalytics.LogEvent(Constant.EventAd, FirebaseAnalytics.ParameterValue, playCnt);
     }
 
     /// <summary>
@@ -39,44 +39,44 @@ public class Analytics
     public void EventLogRewardAd(string sceneName, int level, int point)
     {
         Parameter[] AdParameters = {
-            new Parameter("scene_type", sceneName),
-            new Parameter("level", level),
+            new Parameter(Constant.ParameterSceneType, sceneName),
+            new Parameter(Constant.ParameterLevel, level),
             new Parameter(FirebaseAnalytics.ParameterValue, point)
         };
 
-        FirebaseAnalytics.LogEvent("reward_ad", AdParameters);
+        FirebaseAnalytics.LogEvent(Constant.EventRewardAd, AdParameters);
     }
 
     public void EventLogRewardAdClick(string sceneName, int level, int point)
     {
         Parameter[] AdParameters = {
-            new Parameter("scene_type", sceneName),
-            new Parameter("level", level),
+            new Parameter(Constant.ParameterSceneType, sceneName),
+            new Parameter(Constant.ParameterLevel, level),
             new Parameter(FirebaseAnalytics.ParameterValue, point)
         };
 
-        FirebaseAnalytics.LogEvent("reward_ad_click", AdParameters);
+        FirebaseAnalytics.LogEvent(Constant.EventRewardAdClick, AdParameters);
     }
 
     public void EventLogRewardInvite(string sceneName, int level, int point)
     {
         Parameter[] AdParameters = {
-            new Parameter("scene_type", sceneName),
-            new Parameter("level", level),
+            new Parameter(Constant.ParameterSceneType, sceneName),
+            new Parameter(Constant.ParameterLevel, level),
             new Parameter(FirebaseAnalytics.ParameterValue, point)
         };
 
-        FirebaseAnalytics.LogEvent("reward_invite", AdParameters);
+        FirebaseAnalytics.LogEvent(Constant.EventRewardInvite, AdParameters);
     }
 
     public void EventLogRewardInviteClick(string sceneName, int level, int point)
     {
         Parameter[] AdParameters = {
-            new Parameter("scene_type", sceneName),
-            new Parameter("level", level),
+            new Parameter(Constant.ParameterSceneType, sceneName),
+            new Parameter(Constant.ParameterLevel, level),
             new Parameter(FirebaseAnalytics.ParameterValue, point)
         };
 
-        FirebaseAnalytics.LogEvent("reward_invite_click", AdParameters);
+        FirebaseAnalytics.LogEvent(Constant.EventRewardInviteClick, AdParameters);
     }
 }

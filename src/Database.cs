@@ -32,7 +32,7 @@ public class Database
     {
         // Setting raw JSON replaces the whole user node, so any key missing from jsonStr is
         // deleted.
-        root.Child("users").Child(userid).SetRawJsonValueAsync(jsonStr).ContinueWith(task => {
+        root.Child(Constant.FieldUsers).Child(userid).SetRawJsonValueAsync(jsonStr).ContinueWith(task => {
             if (task.IsFaulted || task.IsCanceled) 
             {
                 action(FirebaseUtil.Result.Fail);
@@ -115,7 +115,7 @@ public class Database
 
     public void GetUserData(string userid, string value, Action<FirebaseUtil.DBResult, DataSnapshot> action)
     {
-        root.Child("users").Child(userid).Child(value).GetValueAsync().ContinueWith(task => {
+        root.Child(Constant.FieldUsers).Child(userid).Child(value).GetValueAsync().ContinueWith(task => {
             // The flag is cleared as soon as the first read finishes, whether it succeeded, failed
             // or found nothing.
             isFirstGetData = false;
@@ -144,7 +144,7 @@ public class Database
     /// </summary>
     public void GetUserData(string userid, Action<FirebaseUtil.DBResult, DataSnapshot> action)
     {
-        root.Child("users").Child(userid).GetValueAsync().ContinueWith(task => {
+        root.Child(Constant.FieldUsers).Child(userid).GetValueAsync().ContinueWith(task => {
             isFirstGetData = false;
             if (task.IsFaulted || task.IsCanceled) 
             {
@@ -171,10 +171,10 @@ public class Database
     public string GetDefaultDBJson()
     {
         return String.Format("{{\"{0}\":{1}, \"{2}\":\"{3}\", \"{4}\":\"{5}\", \"{6}\":\"{7}\"}}",
-                "MyLevel", 1,
-                "LevelResults", String.Empty,
-                "Point", Constant.InitialPoint,
-                "Score", 0);
+                Constant.FieldMyLevel, 1,
+                Constant.FieldLevelResults, String.Empty,
+                Constant.FieldPoint, Constant.InitialPoint,
+                Constant.FieldScore, 0);
     }
 
     /// <summary>

@@ -1058,7 +1058,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 	}
 
 	public void OnRewardVideo() {
-		FirebaseUtil.I.analytics.EventLogRewardAd("game", Level.LevelNo, LevelUtil.I.MyDatabase.Point);
+		FirebaseUtil.I.analytics.EventLogRewardAd(Constant.SceneGame, Level.LevelNo, LevelUtil.I.MyDatabase.Point);
 		// Points are shown only after the server confirms the increase.
 		LevelUtil.I.MyDatabase.IncPoint (Preference.I.PointConfig.RewardPoint, delegate(FirebaseUtil.Result result) {	
 			if (result == FirebaseUtil.Result.Success) {
@@ -1069,7 +1069,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 	}
 
 	public void OnRewardVideoClick() {
-		FirebaseUtil.I.analytics.EventLogRewardAdClick("game", Level.LevelNo, LevelUtil.I.MyDatabase.Point);
+		FirebaseUtil.I.analytics.EventLogRewardAdClick(Constant.SceneGame, Level.LevelNo, LevelUtil.I.MyDatabase.Point);
 		LevelUtil.I.MyDatabase.IncPoint (Preference.I.PointConfig.RewardClickPoint, delegate(FirebaseUtil.Result result) {	
 			if (result == FirebaseUtil.Result.Success) {
 				IncPointEffect (Preference.I.PointConfig.RewardClickPoint);

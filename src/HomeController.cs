@@ -725,7 +725,7 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
     public void OnRewardVideo()
     {
         // The analytics event records the point total from before the reward is added.
-        FirebaseUtil.I.analytics.EventLogRewardAd("game", 0, LevelUtil.I.MyDatabase.Point);
+        FirebaseUtil.I.analytics.EventLogRewardAd(Constant.SceneGame, 0, LevelUtil.I.MyDatabase.Point);
         // The sound and point-bar effect play only when the database increment succeeds. A failed
         // write gives no visual gain.
         LevelUtil.I.MyDatabase.IncPoint( Preference.I.PointConfig.RewardPoint, (FirebaseUtil.Result result) => {
@@ -739,7 +739,7 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
     // 클릭 형식 광고로 포인트 획득
     public void OnRewardVideoClick()
     {
-        FirebaseUtil.I.analytics.EventLogRewardAdClick("game", 0, LevelUtil.I.MyDatabase.Point);
+        FirebaseUtil.I.analytics.EventLogRewardAdClick(Constant.SceneGame, 0, LevelUtil.I.MyDatabase.Point);
         LevelUtil.I.MyDatabase.IncPoint( Preference.I.PointConfig.RewardClickPoint, (FirebaseUtil.Result result) => {
             if ( result == FirebaseUtil.Result.Success )
             {

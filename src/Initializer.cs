@@ -117,19 +117,19 @@ public class Initializer : MonoBehaviour
 
     public void ProcessFetchRemoteConfig()
     {
-        var adRandomBase = FirebaseUtil.I.remoteConfig.IntValue("ad_random_base");
-        var adDisplaySecond = FirebaseUtil.I.remoteConfig.FloatValue("ad_display_second");
-        var pointInfo = FirebaseUtil.I.remoteConfig.StringValue("point_info");
-        var remoteMgImgVer = FirebaseUtil.I.remoteConfig.IntValue("my_game_image_version");
-		var remoteMgImgUrl = FirebaseUtil.I.remoteConfig.StringValue("my_game_image_url");
-		var remoteMgLink = FirebaseUtil.I.remoteConfig.StringValue("my_games_link");
-		var isWriteResultLog = FirebaseUtil.I.remoteConfig.IntValue("is_write_result_log") == 1;
-		var remoteServerUrl = FirebaseUtil.I.remoteConfig.StringValue("server_url");
-		var remoteAdStartLevel = FirebaseUtil.I.remoteConfig.IntValue ("ad_start_level");
+        var adRandomBase = FirebaseUtil.I.remoteConfig.IntValue(Constant.ParameterAdRandomBase);
+        var adDisplaySecond = FirebaseUtil.I.remoteConfig.FloatValue(Constant.ParameterAdDisplaySecond);
+        var pointInfo = FirebaseUtil.I.remoteConfig.StringValue(Constant.ParameterPointInfo);
+        var remoteMgImgVer = FirebaseUtil.I.remoteConfig.IntValue(Constant.ParameterMyGameImageVersion);
+		var remoteMgImgUrl = FirebaseUtil.I.remoteConfig.StringValue(Constant.ParameterMyGameImageUrl);
+		var remoteMgLink = FirebaseUtil.I.remoteConfig.StringValue(Constant.ParameterMyGamesLink);
+		var isWriteResultLog = FirebaseUtil.I.remoteConfig.IntValue(Constant.ParameterIsWriteResultLog) == 1;
+		var remoteServerUrl = FirebaseUtil.I.remoteConfig.StringValue(Constant.ParameterServerUrl);
+		var remoteAdStartLevel = FirebaseUtil.I.remoteConfig.IntValue (Constant.ParameterAdStartLevel);
 
-        Preference.I.NotifyHour = FirebaseUtil.I.remoteConfig.IntValue("notify_hour");
-        Preference.I.NotifyMinute = FirebaseUtil.I.remoteConfig.IntValue("notify_minute");
-        Preference.I.NotifyIntervalHour = FirebaseUtil.I.remoteConfig.IntValue("notify_interval_hour");
+        Preference.I.NotifyHour = FirebaseUtil.I.remoteConfig.IntValue(Constant.ParameterNotifyHour);
+        Preference.I.NotifyMinute = FirebaseUtil.I.remoteConfig.IntValue(Constant.ParameterNotifyMinute);
+        Preference.I.NotifyIntervalHour = FirebaseUtil.I.remoteConfig.IntValue(Constant.ParameterNotifyIntervalHour);
 		if (Preference.I.AdRandomBase != adRandomBase)
         {
             Preference.I.AdRandomBase = adRandomBase;
@@ -230,7 +230,7 @@ public class Initializer : MonoBehaviour
 		}
 			
 		var id = FirebaseUtil.I.auth.GetCurrentUser ().UserId;
-		FirebaseUtil.I.database.GetUserData(id, "MyLevel", (FirebaseUtil.DBResult result, Firebase.Database.DataSnapshot snapshot) =>
+		FirebaseUtil.I.database.GetUserData(id, Constant.FieldMyLevel, (FirebaseUtil.DBResult result, Firebase.Database.DataSnapshot snapshot) =>
 		{
 			switch(result)
 			{

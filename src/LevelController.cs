@@ -284,7 +284,7 @@ public class LevelController : MonoBehaviour, IRewardEventReceiver
     /// </summary>
     public void OnRewardVideo()
     {
-        FirebaseUtil.I.analytics.EventLogRewardAd("game", 0, LevelUtil.I.MyDatabase.Point);
+        FirebaseUtil.I.analytics.EventLogRewardAd(Constant.SceneGame, 0, LevelUtil.I.MyDatabase.Point);
         LevelUtil.I.MyDatabase.IncPoint(Preference.I.PointConfig.RewardPoint, result => {
             if (result == FirebaseUtil.Result.Success)
             {
@@ -295,7 +295,7 @@ public class LevelController : MonoBehaviour, IRewardEventReceiver
 
     public void OnRewardVideoClick()
     {
-        FirebaseUtil.I.analytics.EventLogRewardAdClick("game", 0, LevelUtil.I.MyDatabase.Point);
+        FirebaseUtil.I.analytics.EventLogRewardAdClick(Constant.SceneGame, 0, LevelUtil.I.MyDatabase.Point);
         LevelUtil.I.MyDatabase.IncPoint(Preference.I.PointConfig.RewardClickPoint, result => {
             if (result == FirebaseUtil.Result.Success)
             {

@@ -22,13 +22,13 @@ public class MyDatabaseRemote : MyDatabase
             if (result == FirebaseUtil.DBResult.Success)
             {
                 // Each field must exist and parse as an int.
-                MyLevel = int.Parse(snapShot.Child("MyLevel").Value.ToString());
+                MyLevel = int.Parse(snapShot.Child(Constant.FieldMyLevel).Value.ToString());
                 if (MyLevel > LEVEL_CNT)
                     MyLevel = LEVEL_CNT;
 
-                Point   = int.Parse(snapShot.Child("Point").Value.ToString());
-                Score   = int.Parse(snapShot.Child("Score").Value.ToString());
-                StrToLevel(snapShot.Child("LevelResults").Value.ToString());
+                Point   = int.Parse(snapShot.Child(Constant.FieldPoint).Value.ToString());
+                Score   = int.Parse(snapShot.Child(Constant.FieldScore).Value.ToString());
+                StrToLevel(snapShot.Child(Constant.FieldLevelResults).Value.ToString());
 
                 InitCityData();
 
@@ -67,10 +67,10 @@ public class MyDatabaseRemote : MyDatabase
         // The JSON is built by hand. Doubled braces escape string.Format, LevelResults is quoted
         // as a string, and the other fields are numbers.
         string json         = string.Format("{{\"{0}\":{1}, \"{2}\":\"{3}\", \"{4}\":{5}, \"{6}\":{7}}}", 
-                                        "MyLevel", MyLevel, 
-                                        "LevelResults", resultStr,
-                                        "Point",        Point,
-                                        "Score",        Score);
+                                        Constant.FieldMyLevel,      MyLevel, 
+                                        Constant.FieldLevelResults, resultStr,
+                                        Constant.FieldPoint,        Point,
+                                        Constant.FieldScore,        Score);
 
         FirebaseUtil.I.database.SetUserData(FirebaseUtil.I.auth.GetCurrentUser().UserId, json, (result) => {
 
@@ -82,7 +82,7 @@ public class MyDatabaseRemote : MyDatabase
     {
         // Point changes only after the server confirms, so a failure leaves it as it was. The
         // callback always receives the result.
-        FirebaseUtil.I.database.UpdateUserData(FirebaseUtil.I.auth.GetCurrentUser().UserId, "Point", Point + value, (result)=> {
+        FirebaseUtil.I.database.UpdateUserData(FirebaseUtil.I.auth.GetCurrentUser().UserId, Constant.FieldPoint, Point + value, (result)=> {
             if (result == FirebaseUtil.Result.Success)
             {
                 Point   += value;
@@ -94,7 +94,7 @@ public class MyDatabaseRemote : MyDatabase
     public override void DecPoint(int value,Action<FirebaseUtil.Result> action)
     {
         // The server value is clamped at zero, while the field subtracts the full value.
-        FirebaseUtil.I.database.UpdateUserData(FirebaseUtil.I.auth.GetCurrentUser().UserId, "Point", (Point-value < 0)? 0 : Point-value, (result) => {
+        FirebaseUtil.I.database.UpdateUserData(FirebaseUtil.I.auth.GetCurrentUser().UserId, Constant.FieldPoint, (Point-value < 0)? 0 : Point-value, (result) => {
             if (result == FirebaseUtil.Result.Success)
             {
                 Point   -= value;
@@ -105,7 +105,7 @@ public class MyDatabaseRemote : MyDatabase
 
     public override void IncScore(int value, Action<FirebaseUtil.Result> action)
     {
-        FirebaseUtil.I.database.UpdateUserData(FirebaseUtil.I.auth.GetCurrentUser().UserId, "Score", Score + value, (result) => {
+        FirebaseUtil.I.database.UpdateUserData(FirebaseUtil.I.auth.GetCurrentUser().UserId, Constant.FieldScore, Score + value, (result) => {
             if (result == FirebaseUtil.Result.Success)
             {
                 Score   += value;
@@ -116,7 +116,7 @@ public class MyDatabaseRemote : MyDatabase
 
     public override void DecScore(int value, Action<FirebaseUtil.Result> action)
     {
-        FirebaseUtil.I.database.UpdateUserData(FirebaseUtil.I.auth.GetCurrentUser().UserId, "Score", (Score-value < 0)? 0 : Score-value, (result) => {
+        FirebaseUtil.I.database.UpdateUserData(FirebaseUtil.I.auth.GetCurrentUser().UserId, Constant.FieldScore, (Score-value < 0)? 0 : Score-value, (result) => {
             if (result == FirebaseUtil.Result.Success)
             {
                 Score   -= value;
