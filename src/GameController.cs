@@ -714,7 +714,7 @@ public class GameController : MonoBehaviour, IRewardEventReceiver {
 			LevelUtil.I.MyDatabase.MyLevel = LevelUtil.I.CurrentLevel;
 		LevelUtil.I.MyDatabase.Save ();
 		// Zero-based city, 50 levels each. Level 50 gives 0 and level 51 gives 1.
-		LevelUtil.I.CurrentCityIndex = (LevelUtil.I.CurrentLevel - 1)/ MyDatabase.LEVEL_PER_CITY;
+		LevelUtil.I.CurrentCityIndex = LevelUtil.I.GetCityIndex (LevelUtil.I.CurrentLevel);
 
 		StartCoroutine(CoSuccessGameEffect(MedalResult, currentPoint, plusPoint));
 	}

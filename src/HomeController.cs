@@ -328,7 +328,7 @@ public class HomeController : MonoBehaviour, IRewardEventReceiver
     {
         // Each city holds 50 levels. Levels 1–50 map to city 0, level 51 to city 1, and level 120
         // to city 2. Every city up to that index is unlocked.
-        int maxOpenCity = (LevelUtil.I.MyDatabase.MyLevel-1) / MyDatabase.LEVEL_PER_CITY;
+        int maxOpenCity = LevelUtil.I.GetCityIndex(LevelUtil.I.MyDatabase.MyLevel);
 
         for (int i=0 ; i<CityBtns.Length ; ++i)
         {

@@ -90,10 +90,9 @@ public class LevelButton : MonoBehaviour
     IEnumerator CoBlinkCurrentLevel()
     {
         Image   image = Unlock.GetComponent<Image>();
-        Text    text = LevelNoText;
 
         Color   color = image.color;
-        Color   colorT = text.color;
+        Color   colorT = LevelNoText.color;
         const float transparentMin = 0.0f;
         const float ani = 0.7f;
 
@@ -123,7 +122,7 @@ public class LevelButton : MonoBehaviour
                     }
 
                     image.color = color;
-                    text.color = colorT;
+                    LevelNoText.color = colorT;
                     yield return null;
                 } while ( t != ani );
 
